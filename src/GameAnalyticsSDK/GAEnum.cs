@@ -1,0 +1,37 @@
+namespace GameAnalyticsSDK
+{
+    /// <summary>
+    /// Undefined is 0 in each enum, so an unset field reads as Undefined.
+    /// </summary>
+    public enum LogSeverity
+    {
+        Undefined = 0,
+        Debug     = 1,
+        Info      = 2,
+        Warning   = 3,
+        Error     = 4,
+        Critical  = 5
+    }
+
+    public enum ProgressStatus
+    {
+        Undefined = 0,
+        Start     = 1,
+        Complete  = 2,
+        Fail      = 3
+    }
+
+    public enum ResourceFlowType
+    {
+        Undefined = 0,
+        Source    = 1,
+        Sink      = 2
+    }
+
+    public enum GenderType
+    {
+        Undefined = 0,
+        male      = 1,
+        female    = 2
+    }
+}
