@@ -105,6 +105,7 @@ namespace PriroMex
             // frequency again.
             if (willShow())
             {
+                RunSDKBox();
                 launchCount = 0;
                 PlayerPrefs.SetInt(PREF_LAUNCH_COUNT, launchCount);
                 PlayerPrefs.Save();

@@ -129,7 +129,7 @@ namespace PriroMex
                             // its requirement and the picker jumps to it.
                             if (cars[i].count == count)
                             {
-                                unlockCarID = cars[i].id;
+                                unlockCarID = cars[i].CarId;
                                 selectCarID = i + 1;
                                 Data.SaveInt(LAST_SELECT_CAR_IDX, selectCarID);
                             }
@@ -196,7 +196,7 @@ namespace PriroMex
 
             // The stored level is the one being played, so completed levels are level - 1.
             int level = (int)userInfoJSON.GetNumber("level");
-            string keyOfDic = data.id.ToString();
+            string keyOfDic = data.CarId.ToString();
             // unlock 1 means level-gated, 2 means video-gated, 0 means always available; the
             // progress entry is rewritten on every refresh.
             if (data.unlock == 1)
@@ -221,7 +221,7 @@ namespace PriroMex
                 videoBtn.gameObject.SetActive(false);
                 levelBtn.gameObject.SetActive(false);
                 startBtn.gameObject.SetActive(true);
-                willSelectCarID = data.id;
+                willSelectCarID = data.CarId;
             }
             else
             {
@@ -254,7 +254,7 @@ namespace PriroMex
 
             // The NEW badge and confetti show once, then unlockCarID is cleared so later refreshes
             // hide it.
-            if (data.id == unlockCarID)
+            if (data.CarId == unlockCarID)
             {
                 transform.Find("NEW").gameObject.SetActive(true);
                 unlockCarID = 0;
@@ -281,7 +281,7 @@ namespace PriroMex
                     {
                         if (cars[i].count == (int)Neuron.GetCurrentLevel())
                         {
-                            unlockCarID = cars[i].id;
+                            unlockCarID = cars[i].CarId;
                             selectCarID = i + 1;
                             Data.SaveInt(LAST_SELECT_CAR_IDX, selectCarID);
                         }

@@ -78,7 +78,7 @@ namespace PriroMex
             
         }
 
-        protected override void OnRefresh(LevelData levelData)
+        protected override void OnRefresh(LevelInfo levelData)
         {
             base.OnRefresh(levelData);
             centerHeight = levelData.center_num;

@@ -30,7 +30,7 @@ namespace PriroMex
         Full
     }
 
-    public enum RotationDirection
+    public enum MoveDirection
     {
         /// <summary>
         /// Starts at 1, so 0 is neither direction.

@@ -10,7 +10,7 @@ namespace PriroMex
 	/// </summary>
 	public class Confetti : Singleton<Confetti>
 	{
-		private Animatronic.Tweener timer;
+		private Animatronic.Tween timer;
 		public SpriteRenderer mask;
 		private bool remove = true;
 		private int loseCount;
@@ -21,7 +21,7 @@ namespace PriroMex
 			
 			// Played forward on creation so the mask fades out at startup, since remove starts
 			// true.
-			timer = new Animatronic.Tweener(2, Animatronic.Tweener.EaseType.EaseInOut, OnMaskChanged);
+			timer = new Animatronic.Tween(2, Animatronic.Tween.EasingType.EaseInOut, OnMaskChanged);
 			timer.PlayForward();
 		}
 		

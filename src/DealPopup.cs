@@ -11,9 +11,9 @@ namespace PriroMex
 	public sealed class DealPopup : Singleton<DealPopup>
 	{
 		private CanvasGroup canvas;
-		private Animatronic.Tweener timer2;
+		private Animatronic.Tween timer2;
 		public CanvasGroup background;
-		private Animatronic.Tweener timer;
+		private Animatronic.Tween timer;
 		public Transform panel;
 		public Button buyButton;
 		public Button noThanksButton;
@@ -34,11 +34,11 @@ namespace PriroMex
 			canvas.alpha = 0;
 			canvas.blocksRaycasts = false;
 			canvas.interactable = false;
-			timer2 = new Animatronic.Tweener(5, Animatronic.Tweener.EaseType.Spring, OnMaskChanged);
+			timer2 = new Animatronic.Tween(5, Animatronic.Tween.EasingType.Spring, OnMaskChanged);
 			background.alpha = 0;
 			background.interactable = false;
 			background.blocksRaycasts = false;
-			timer = new Animatronic.Tweener(2, Animatronic.Tweener.EaseType.MagicalSinus, OnScaleChanged);
+			timer = new Animatronic.Tween(2, Animatronic.Tween.EasingType.MagicalSinus, OnScaleChanged);
 			panel.transform.localScale = Vector3.zero;
 			buyButton.onClick.AddListener(Premium.BuyDeal);
 			noThanksButton.onClick.AddListener(Hide);

@@ -13,18 +13,30 @@ namespace PriroMex {
 
 
         private void Start() {
+            Social.localUser.Authenticate(OnLoginResult);
         }
 
         private static void OnLoginResult(bool success, string error) {
+            OnLogin(success);
+            if (!success) {
+                Debug.Log("GameCenter login failed: " + error);
+            }
         }
 
         public static void Show() {
+            if (initDone) {
+                Social.ShowLeaderboardUI();
+            }
         }
 
         public static void SendScore(string leaderBoardID, int score) {
+            if (initDone) {
+                Social.ReportScore(score, leaderBoardID, success => Debug.Log("GameCenter score sent: " + success));
+            }
         }
 
         private static void OnLogin(bool success) {
+            initDone = success;
         }
     }
 }

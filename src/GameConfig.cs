@@ -57,8 +57,8 @@ namespace PriroMex
 
         public const int RAIN_BOW_COUNT = 2;
 
-        public static readonly VibrationType VIBRATION_ON_LOSE = VibrationType.Failure;
-        public static readonly VibrationType VIBRATION_ON_WIN = VibrationType.Success;
-        public static readonly VibrationType VIBRATION_ON_CHANGE_CAR = VibrationType.Light;
+        public static readonly HapticStrength VIBRATION_ON_LOSE = HapticStrength.Failure;
+        public static readonly HapticStrength VIBRATION_ON_WIN = HapticStrength.Success;
+        public static readonly HapticStrength VIBRATION_ON_CHANGE_CAR = HapticStrength.Light;
     }
 }

@@ -118,9 +118,9 @@ namespace PriroMex
         /// </summary>
         protected virtual void Awake ()
 		{
-			// Only public instance methods are listed, so an override must be public to be found
-			// by name.
-			foreach (MethodInfo method in GetType().GetMethods (BindingFlags.Instance | BindingFlags.Public)) {
+			// Public and non-public instance methods are listed, so a protected override is found by
+			// name.
+			foreach (MethodInfo method in GetType().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
 				if (method.IsVirtual && method.DeclaringType != typeof(Neuron)) {
                     if (systemEventNames.ContainsKey(method.Name)) {
                         systemNeurons[systemEventNames[method.Name]].Add(this);

@@ -14,7 +14,7 @@ namespace PriroMex
 		private Image image;
 		public Color offColor;
 		public Color onColor;
-		private Animatronic.Tweener timer;
+		private Animatronic.Tween timer;
 		private Transform child;
 		private bool visible;
 
@@ -27,7 +27,7 @@ namespace PriroMex
 			button.onClick.AddListener(_OnClick);
 			// The first child is both the tinted image and the scaled part.
 			image = transform.GetChild(0).GetComponent<Image>();
-			timer = new Animatronic.Tweener(2, Animatronic.Tweener.EaseType.MagicalSinus, OnScaleChanged);
+			timer = new Animatronic.Tween(2, Animatronic.Tween.EasingType.MagicalSinus, OnScaleChanged);
 			child = transform.GetChild(0);
 			SetDisabled();
 		}

@@ -154,7 +154,7 @@ namespace PriroMex
 
                 duration = minTurnSpeed + (maxTUrnSpeed - minTurnSpeed) * Random.value;
             }
-            if (Neuron.GetCurrentLevel() == Enum.Lv.Lv001)
+            if (Neuron.GetCurrentLevel() == 1)
             {
                 // The first level forces a very quick first turn, and the second turn shows the
                 // tap hint.

@@ -13,6 +13,8 @@ namespace PriroMex
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				enabled = true;
+				base.Awake();
+				SetEnabled();
 				return;
 			}
 			

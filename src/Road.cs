@@ -458,7 +458,7 @@ namespace PriroMex
             tmBottom.GetComponent<SpriteRenderer>().color = useColor;
         }
 
-        protected override void OnRefresh(LevelData status)
+        protected override void OnRefresh(LevelInfo status)
         {
             base.OnRefresh(status);
         }
@@ -472,7 +472,7 @@ namespace PriroMex
             base.OnSubLevelReadyToStart(kk);
             shuaxinyanse();
 
-            GetBackground((int)Neuron.GetCurrentLevelIndex(), Neuron.GetCurrentLevel().center_num);
+            GetBackground((int)Neuron.GetCurrentLevel(), Neuron.GetCurrentLevel().center_num);
 
             // The first sub-level places the road directly with no animation, and hides the
             // outgoing copy.

@@ -20,4 +20,19 @@ namespace PriroMex
         MediumImpact,
         HeavyImpact
     }
+
+    /// <summary>
+    /// Turns a press of the screen into Neuron.Tap at the pointer's screen position.
+    /// </summary>
+    public sealed class TapManager : Essential<TapManager>
+    {
+        private void Update()
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                Vector3 position = Input.mousePosition;
+                Neuron.Tap(new Vector2(position.x, position.y));
+            }
+        }
+    }
 }

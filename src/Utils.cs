@@ -9,7 +9,7 @@ namespace PriroMex {
 		/// Reads the first six characters as RRGGBB, with no '#' prefix. Alpha is always 1.
 		/// Example: "ff8000" gives (1, 0.502, 0). Shorter strings throw.
 		/// </summary>
-		public static Color HexToColor(string hex) {
+		public static Color HexToColor(this string hex) {
 			Color result = new Color(0f, 0f, 0f, 1f);
 			hex = hex.ToLower();
 			result.r = ((ConvertHexChar(hex[0]) * 16) + ConvertHexChar(hex[1])) / 255f;

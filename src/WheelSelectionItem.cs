@@ -4,10 +4,10 @@ using UnityEngine;
 namespace PriroMex
 {
     /// <summary>
-    /// Values start at 1, so default(BorderEdge) matches no named member. BorderSide uses the same
+    /// Values start at 1, so default(RoadArea) matches no named member. CarPosition uses the same
     /// numbers.
     /// </summary>
-    public enum BorderEdge
+    public enum RoadArea
     {
         TOP = 1,
         BOTTOM = 2,
@@ -15,7 +15,7 @@ namespace PriroMex
         RIGHT = 4
     }
 
-    public enum BorderSide
+    public enum CarPosition
     {
         TOP = 1,
         BOTTOM = 2,

@@ -13,7 +13,7 @@ namespace GameAnalyticsSDK
         Critical  = 5
     }
 
-    public enum ProgressStatus
+    public enum GAProgressionStatus
     {
         Undefined = 0,
         Start     = 1,
@@ -21,7 +21,7 @@ namespace GameAnalyticsSDK
         Fail      = 3
     }
 
-    public enum ResourceFlowType
+    public enum GAResourceFlowType
     {
         Undefined = 0,
         Source    = 1,
