@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using GameAnalyticsSDK;
-using UnityEngine;
 
 namespace PriroMex
 {
@@ -32,7 +31,7 @@ namespace PriroMex
         /// </summary>
         public static long GetAdsValuesByKey(string key)
         {
-            return GetRemoteValue(key);
+            return GetConfigValuesByKey(key);
         }
 
         /// <summary>
@@ -42,66 +41,11 @@ namespace PriroMex
         /// </summary>
         public static long GetConfigValuesByKey(string key)
         {
-            return GetRemoteValue(key);
-        }
-
-        private static long GetRemoteValue(string key)
-        {
-            if (string.IsNullOrEmpty(key))
-            {
-                return 0;
-            }
-
-            long fallback = GetDefaultValue(key);
-            string value = GameAnalytics.GetRemoteConfigsValueAsString(key, fallback.ToString(CultureInfo.InvariantCulture));
-            if (string.IsNullOrEmpty(value))
-            {
-                return fallback;
-            }
-
-            long result;
-            if (long.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-            {
-                return result;
-            }
-
-            // A remote value such as "4.0" counts as its whole part.
-            double number;
-            if (double.TryParse(value.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out number)
-                && number >= long.MinValue && number <= long.MaxValue)
-            {
-                return (long)number;
-            }
-
-            Debug.LogWarning("Analytics: remote config " + key + " is not a number: " + value);
-            return fallback;
-        }
-
-        /// <summary>
-        /// Reads GameConfig's public numeric constant of the key's name in capitals, or 0.
-        /// </summary>
-        private static long GetDefaultValue(string key)
-        {
-            FieldInfo field = typeof(GameConfig).GetField(key.ToUpperInvariant(), BindingFlags.Public | BindingFlags.Static);
-            if (field == null || !field.IsLiteral)
-            {
-                return 0;
-            }
-
-            object value = field.GetRawConstantValue();
-            if (value is string || value is bool || value is char)
-            {
-                return 0;
-            }
-
-            try
-            {
-                return Convert.ToInt64(value, CultureInfo.InvariantCulture);
-            }
-            catch (Exception e) when (e is InvalidCastException || e is OverflowException)
-            {
-                return 0;
-            }
+            FieldInfo field = typeof(GameConfig).GetField(key.ToUpperInvariant());
+            long fallback = field != null ? Convert.ToInt64(field.GetValue(null)) : 0;
+            long value;
+            string remote = GameAnalytics.GetRemoteConfigsValueAsString(key, fallback.ToString(CultureInfo.InvariantCulture));
+            return long.TryParse(remote, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : fallback;
         }
     }
 }

@@ -29,13 +29,11 @@ namespace PriroMex {
     /// ownership and prices, start purchases and restores; a processed purchase raises
     /// Neuron.Purchased.
     /// </summary>
-    public sealed class Store : Essential<Store>, IStoreListener
-    {
+    public sealed class Store : Essential<Store>, IStoreListener {
         private IStoreController controller;
         private IExtensionProvider extensions;
 
-        protected override void Awake()
-        {
+        protected override void Awake() {
             base.Awake();
             ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             builder.AddProduct(ProductIds.PREMIUM.ID, ProductIds.PREMIUM.type);
@@ -45,112 +43,63 @@ namespace PriroMex {
         }
 
         /// <summary>
-        /// False until the service has answered the set-up, and while no Store lives.
+        /// False until the service has answered the set-up.
         /// </summary>
-        public static bool IsInitialized()
-        {
-            return instance != null && instance.controller != null && instance.extensions != null;
+        public static bool IsInitialized() {
+            return instance != null && instance.controller != null;
         }
 
         /// <summary>
         /// A product is owned when it has a receipt; nothing is owned before the set-up.
         /// </summary>
-        public static bool IsOwned(string id)
-        {
-            if (!IsInitialized())
-            {
-                return false;
-            }
-
-            Product product = instance.controller.products.WithID(id);
-            return product != null && product.hasReceipt;
+        public static bool IsOwned(string id) {
+            return IsInitialized() && instance.controller.products.WithID(id).hasReceipt;
         }
 
         /// <summary>
         /// Starts a purchase; its result comes later through ProcessPurchase or OnPurchaseFailed.
         /// </summary>
-        public static void Buy(string id)
-        {
-            if (!IsInitialized())
-            {
-                Debug.LogWarning("Store: cannot buy " + id + ": the store is not initialized");
-                return;
+        public static void Buy(string id) {
+            if (IsInitialized()) {
+                instance.controller.InitiatePurchase(id);
             }
-
-            Product product = instance.controller.products.WithID(id);
-            if (product == null || !product.availableToPurchase)
-            {
-                Debug.LogWarning("Store: cannot buy " + id + ": the product is not available");
-                return;
-            }
-
-            instance.controller.InitiatePurchase(id);
         }
 
         /// <summary>
-        /// The store's price text such as "$0.99"; "" before the set-up or for an unknown product.
+        /// The store's price text such as "$0.99"; "" before the set-up.
         /// </summary>
-        public static string GetLocalizedProductPrice(string id)
-        {
-            if (!IsInitialized())
-            {
-                return "";
-            }
-
-            Product product = instance.controller.products.WithID(id);
-            if (product == null || product.metadata == null || product.metadata.localizedPriceString == null)
-            {
-                return "";
-            }
-
-            return product.metadata.localizedPriceString;
+        public static string GetLocalizedProductPrice(string id) {
+            return IsInitialized() ? instance.controller.products.WithID(id).metadata.localizedPriceString : "";
         }
 
         /// <summary>
         /// Asks the App Store for earlier purchases; each one comes back through ProcessPurchase.
         /// </summary>
-        public static void RestorePurchases()
-        {
-            if (!IsInitialized())
-            {
-                Debug.LogWarning("Store: cannot restore purchases: the store is not initialized");
-                return;
+        public static void RestorePurchases() {
+            if (IsInitialized()) {
+                instance.extensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => Debug.Log("Store: restore purchases " + (result ? "finished" : "failed")));
             }
-
-            IAppleExtensions apple = instance.extensions.GetExtension<IAppleExtensions>();
-            if (apple == null)
-            {
-                Debug.LogWarning("Store: cannot restore purchases on this platform");
-                return;
-            }
-
-            apple.RestoreTransactions(result => Debug.Log("Store: restore purchases " + (result ? "finished" : "failed")));
         }
 
-        public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
-        {
+        public void OnInitialized(IStoreController controller, IExtensionProvider extensions) {
             this.controller = controller;
             this.extensions = extensions;
             Debug.Log("Store: initialized");
         }
 
-        public void OnInitializeFailed(InitializationFailureReason error)
-        {
+        public void OnInitializeFailed(InitializationFailureReason error) {
             Debug.LogWarning("Store: initialization failed: " + error);
         }
 
-        public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
-        {
+        public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e) {
             string id = e.purchasedProduct.definition.id;
             Debug.Log("Store: purchased " + id);
             Neuron.Purchased(id);
             return PurchaseProcessingResult.Complete;
         }
 
-        public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
-        {
-            string id = product != null ? product.definition.id : "unknown product";
-            Debug.LogWarning("Store: purchase of " + id + " failed: " + reason);
+        public void OnPurchaseFailed(Product product, PurchaseFailureReason reason) {
+            Debug.LogWarning("Store: purchase of " + product.definition.id + " failed: " + reason);
         }
     }
 }
