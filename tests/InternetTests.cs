@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using PriroMex;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Job 21, in-process: the start has no command to cut the network, so the engine's internet
+    /// state is switched here and Device, as the game sets it up, tells the neurons.
+    /// </summary>
+    public class InternetTests
+    {
+        private sealed class Listener : Neuron
+        {
+            public readonly List<bool> heard = new List<bool>();
+
+            protected override void OnInternetStateChanged(bool connected)
+            {
+                heard.Add(connected);
+            }
+        }
+
+        private static void Run(float seconds)
+        {
+            for (int frame = 0; frame < seconds * 60; frame++)
+            {
+                EngineHost.Step();
+            }
+        }
+
+        [Fact]
+        public void DeviceTellsTheNeuronsOfEachChangeOnly()
+        {
+            Essential<Audio>.Setup();
+            Essential<Device>.Setup();
+            Listener listener = new GameObject().AddComponent<Listener>();
+            try
+            {
+                EngineHost.SetInternet(NetworkReachability.ReachableViaLocalAreaNetwork);
+                Run(2.5f);
+                bool before = Device.HasInternet();
+                EngineHost.SetInternet(NetworkReachability.NotReachable);
+                Run(2.5f);
+                Assert.False(Device.HasInternet());
+                EngineHost.SetInternet(NetworkReachability.ReachableViaCarrierDataNetwork);
+                Run(2.5f);
+                EngineHost.SetInternet(NetworkReachability.ReachableViaLocalAreaNetwork);
+                Run(2.5f);
+
+                Assert.True(before);
+                Assert.Equal(new[] { false, true }, listener.heard.GetRange(listener.heard.Count - 2, 2));
+                Assert.InRange(listener.heard.Count, 2, 3);
+            }
+            finally
+            {
+                Object.DestroyImmediate(listener.gameObject);
+                Object.DestroyImmediate(Device.instance.gameObject);
+                Object.DestroyImmediate(Audio.instance.gameObject);
+            }
+        }
+    }
+}
