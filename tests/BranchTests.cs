@@ -12,14 +12,6 @@ namespace Tests
     /// </summary>
     public class BranchTests
     {
-        private static void Steps(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EngineHost.Step();
-            }
-        }
-
         [Fact]
         public void RewardedVideoClosedWithoutRewardFailsAfterOneSecondUnlessTheRewardFollows()
         {
@@ -38,9 +30,9 @@ namespace Tests
                 ads.ShowRewardedVideo(results.Add);
                 EngineHost.Step();
                 ads.RewardedVideoAdClosedEvent();
-                Steps(30);
+                GameRun.Frames(30);
                 Assert.Empty(results);
-                Steps(40);
+                GameRun.Frames(40);
                 Assert.Equal(new[] { false }, results);
 
                 results.Clear();
@@ -51,7 +43,7 @@ namespace Tests
                 ads.RewardedVideoAdRewardedEvent();
                 EngineHost.Step();
                 Assert.Equal(new[] { true }, results);
-                Steps(90);
+                GameRun.Frames(90);
                 Assert.Equal(new[] { true }, results);
             }
             finally
@@ -76,7 +68,7 @@ namespace Tests
                 Assert.False(ads.HasRewardedVideo());
                 ads.ShowRewardedVideo(results.Add);
                 Assert.Equal(new[] { false }, results);
-                Steps(90);
+                GameRun.Frames(90);
                 Assert.Equal(new[] { false }, results);
             }
             finally

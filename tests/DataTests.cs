@@ -26,14 +26,6 @@ namespace Tests
             }
         }
 
-        private static void Steps(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EngineHost.Step();
-            }
-        }
-
         private static void DestroyAll(params Object[] objects)
         {
             foreach (Object o in objects)
@@ -173,12 +165,12 @@ namespace Tests
             var dealParts = new GameObject("parts", typeof(CanvasGroup), typeof(Button));
             try
             {
-                Steps(2);
+                GameRun.Frames(2);
                 Assert.True(Store.IsInitialized());
                 Assert.Equal("$2.99", Store.GetLocalizedProductPrice(ProductIds.PREMIUM));
 
                 Store.Buy(ProductIds.PREMIUM_DEAL);
-                Steps(2);
+                GameRun.Frames(2);
                 Assert.False(Store.IsOwned(ProductIds.PREMIUM_DEAL));
                 Assert.Empty(listener.heard);
 
@@ -197,7 +189,7 @@ namespace Tests
 
                 StoreAccount.MarkPaid(ProductIds.PREMIUM_DEAL);
                 Store.Buy(ProductIds.PREMIUM_DEAL);
-                Steps(2);
+                GameRun.Frames(2);
                 Assert.True(Store.IsOwned(ProductIds.PREMIUM_DEAL));
                 Assert.Equal(new[] { "remove_ads_low" }, listener.heard);
                 Assert.True(Premium.IsPremium());

@@ -15,6 +15,15 @@ namespace Tests
         public string Screen { get; private set; }
         public string Log { get; private set; }
 
+        /// <summary>Runs frames of the engine stand-in in this process.</summary>
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                UnityEngine.EngineHost.Step();
+            }
+        }
+
         public static string NewPrefs()
         {
             return Path.Combine(Path.GetTempPath(), "tapcar-test-" + Guid.NewGuid().ToString("N") + ".prefs");

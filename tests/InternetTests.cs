@@ -21,14 +21,6 @@ namespace Tests
             }
         }
 
-        private static void Run(float seconds)
-        {
-            for (int frame = 0; frame < seconds * 60; frame++)
-            {
-                EngineHost.Step();
-            }
-        }
-
         [Fact]
         public void DeviceTellsTheNeuronsOfEachChangeOnly()
         {
@@ -38,15 +30,15 @@ namespace Tests
             try
             {
                 EngineHost.SetInternet(NetworkReachability.ReachableViaLocalAreaNetwork);
-                Run(2.5f);
+                GameRun.Frames(150);
                 bool before = Device.HasInternet();
                 EngineHost.SetInternet(NetworkReachability.NotReachable);
-                Run(2.5f);
+                GameRun.Frames(150);
                 Assert.False(Device.HasInternet());
                 EngineHost.SetInternet(NetworkReachability.ReachableViaCarrierDataNetwork);
-                Run(2.5f);
+                GameRun.Frames(150);
                 EngineHost.SetInternet(NetworkReachability.ReachableViaLocalAreaNetwork);
-                Run(2.5f);
+                GameRun.Frames(150);
 
                 Assert.True(before);
                 Assert.Equal(new[] { false, true }, listener.heard.GetRange(listener.heard.Count - 2, 2));
