@@ -19,14 +19,8 @@ namespace Boomlagoon.JSON
         {
             foreach (var pair in other.values)
             {
-                values[pair.Key] = pair.Value == null ? null : new JsonValue(pair.Value);
+                values[pair.Key] = new JsonValue(pair.Value);
             }
-        }
-
-        public JsonValue this[string key]
-        {
-            get { return GetValue(key); }
-            set { Add(key, value); }
         }
 
         /// <summary>Adds the value, or replaces the one the key has.</summary>
@@ -58,28 +52,10 @@ namespace Boomlagoon.JSON
             return value == null ? double.NaN : value.Number;
         }
 
-        public string GetString(string key)
-        {
-            var value = Get(key, JsonType.String);
-            return value == null ? null : value.Str;
-        }
-
-        public bool GetBoolean(string key)
-        {
-            var value = Get(key, JsonType.Boolean);
-            return value != null && value.Boolean;
-        }
-
         public JSONObject GetObject(string key)
         {
             var value = Get(key, JsonType.Object);
             return value == null ? null : value.Obj;
-        }
-
-        public JSONArray GetArray(string key)
-        {
-            var value = Get(key, JsonType.Array);
-            return value == null ? null : value.Array;
         }
 
         JsonValue Get(string key, JsonType type)
@@ -151,7 +127,7 @@ namespace Boomlagoon.JSON
             var parts = new List<string>();
             foreach (var pair in values)
             {
-                parts.Add(new JsonValue(pair.Key) + ":" + (pair.Value == null ? "null" : pair.Value.ToString()));
+                parts.Add(new JsonValue(pair.Key) + ":" + pair.Value);
             }
             return "{" + string.Join(",", parts) + "}";
         }
@@ -167,7 +143,7 @@ namespace Boomlagoon.JSON
         }
     }
 
-    public class JSONArray : IEnumerable<JsonValue>
+    public class JSONArray
     {
         readonly List<JsonValue> values = new List<JsonValue>();
 
@@ -180,19 +156,8 @@ namespace Boomlagoon.JSON
         {
             foreach (var value in other.values)
             {
-                values.Add(value == null ? null : new JsonValue(value));
+                values.Add(new JsonValue(value));
             }
-        }
-
-        public JsonValue this[int index]
-        {
-            get { return values[index]; }
-            set { values[index] = value; }
-        }
-
-        public int Length
-        {
-            get { return values.Count; }
         }
 
         public void Add(JsonValue value)
@@ -200,34 +165,9 @@ namespace Boomlagoon.JSON
             values.Add(value);
         }
 
-        public void Remove(int index)
-        {
-            values.RemoveAt(index);
-        }
-
-        public void Clear()
-        {
-            values.Clear();
-        }
-
         public override string ToString()
         {
-            var parts = new List<string>();
-            foreach (var value in values)
-            {
-                parts.Add(value == null ? "null" : value.ToString());
-            }
-            return "[" + string.Join(",", parts) + "]";
-        }
-
-        public IEnumerator<JsonValue> GetEnumerator()
-        {
-            return values.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
+            return "[" + string.Join(",", values) + "]";
         }
     }
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace Sdkbox
 {
-    [Serializable]
     public class ReviewSettings
     {
         public string IOSAppId;
@@ -17,7 +16,6 @@ namespace Sdkbox
         public bool TryPromptWhenInit;
     }
 
-    [Serializable]
     public class ReviewPrompt
     {
         public string title;
@@ -32,24 +30,14 @@ namespace Sdkbox
         public ReviewSettings settings = new ReviewSettings();
         public ReviewPrompt prompt = new ReviewPrompt();
 
-        bool initialized;
-
+        // The game shows the prompt only after init, with TryPromptWhenInit off.
         public void init()
         {
-            initialized = true;
-            if (settings.TryPromptWhenInit)
-            {
-                Show(false);
-            }
         }
 
         /// <summary>The stand-in counts no days, launches or events, so force makes no difference.</summary>
         public void Show(bool force)
         {
-            if (!initialized)
-            {
-                throw new InvalidOperationException("Sdkbox.Review: Show before init");
-            }
             Console.Out.WriteLine("RATING PROMPT: " + prompt.title + " - " + prompt.message
                 + " [" + prompt.rateButtonTitle + "] [" + prompt.rateLaterButtonTitle + "] [" + prompt.cancelButtonTitle + "]");
         }

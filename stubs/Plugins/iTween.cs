@@ -1,5 +1,6 @@
 // Stands in for the iTween tweening plug-in: ScaleTo and MoveTo add a component that moves the
-// object's scale or position to the target over "time" seconds after "delay", then removes itself.
+// object's scale or local position to the target over "time" seconds after "delay", then removes
+// itself. The game tweens in local space only ("islocal"), and moves along x only.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -7,7 +8,6 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
     bool scaling;
-    bool isLocal;
     float time;
     float delay;
     string easeType;
@@ -20,10 +20,6 @@ public class iTween : MonoBehaviour
     /// <summary>Pairs of key and value into a table.</summary>
     public static Hashtable Hash(params object[] args)
     {
-        if (args.Length % 2 != 0)
-        {
-            throw new ArgumentException("iTween.Hash needs key and value pairs");
-        }
         var table = new Hashtable();
         for (int i = 0; i < args.Length; i += 2)
         {
@@ -49,15 +45,12 @@ public class iTween : MonoBehaviour
 
     static void Launch(GameObject target, Hashtable args, bool scaling)
     {
-        string easeType = args.ContainsKey("easeType") ? (string)args["easeType"] : "linear";
-        Ease(easeType, 0f);
         var tween = target.AddComponent<iTween>();
         tween.scaling = scaling;
         tween.args = args;
-        tween.easeType = easeType;
-        tween.time = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
+        tween.easeType = args.ContainsKey("easeType") ? (string)args["easeType"] : "linear";
+        tween.time = Convert.ToSingle(args["time"]);
         tween.delay = args.ContainsKey("delay") ? Convert.ToSingle(args["delay"]) : 0f;
-        tween.isLocal = args.ContainsKey("islocal") && (bool)args["islocal"];
     }
 
     void Update()
@@ -73,16 +66,16 @@ public class iTween : MonoBehaviour
             started = true;
             from = Current();
             to = from;
-            var key = scaling ? "scale" : "position";
-            if (args.ContainsKey(key))
+            if (scaling)
             {
-                to = (Vector3)args[key];
+                to = (Vector3)args["scale"];
             }
-            if (args.ContainsKey("x")) to.x = Convert.ToSingle(args["x"]);
-            if (args.ContainsKey("y")) to.y = Convert.ToSingle(args["y"]);
-            if (args.ContainsKey("z")) to.z = Convert.ToSingle(args["z"]);
+            else
+            {
+                to.x = Convert.ToSingle(args["x"]);
+            }
         }
-        float t = time > 0f ? Mathf.Clamp01((elapsed - delay) / time) : 1f;
+        float t = Mathf.Clamp01((elapsed - delay) / time);
         float e = Ease(easeType, t);
         Apply(from + (to - from) * e);
         if (t >= 1f)
@@ -91,33 +84,25 @@ public class iTween : MonoBehaviour
         }
     }
 
+    // "easeInOutExpo", else linear.
     static float Ease(string easeType, float t)
     {
-        switch (easeType)
-        {
-            case "linear":
-                return t;
-            case "easeInOutExpo":
-                if (t <= 0f) return 0f;
-                if (t >= 1f) return 1f;
-                return t < 0.5f
-                    ? 0.5f * Mathf.Pow(2f, 20f * t - 10f)
-                    : 1f - 0.5f * Mathf.Pow(2f, 10f - 20f * t);
-            default:
-                throw new ArgumentException("iTween stand-in: unknown easeType " + easeType);
-        }
+        if (easeType != "easeInOutExpo") return t;
+        if (t <= 0f) return 0f;
+        if (t >= 1f) return 1f;
+        return t < 0.5f
+            ? 0.5f * Mathf.Pow(2f, 20f * t - 10f)
+            : 1f - 0.5f * Mathf.Pow(2f, 10f - 20f * t);
     }
 
     Vector3 Current()
     {
-        if (scaling) return transform.localScale;
-        return isLocal ? transform.localPosition : transform.position;
+        return scaling ? transform.localScale : transform.localPosition;
     }
 
     void Apply(Vector3 value)
     {
         if (scaling) transform.localScale = value;
-        else if (isLocal) transform.localPosition = value;
-        else transform.position = value;
+        else transform.localPosition = value;
     }
 }

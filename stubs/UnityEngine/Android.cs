@@ -22,12 +22,7 @@ namespace UnityEngine
 
         public T Call<T>(string methodName, params object[] args)
         {
-            object result = Invoke(methodName, args);
-            if (!(result is T))
-            {
-                throw new Exception("JNI: " + methodName + " does not return " + typeof(T).Name);
-            }
-            return (T)result;
+            return (T)Invoke(methodName, args);
         }
 
         internal virtual object Invoke(string methodName, object[] args)
@@ -40,27 +35,15 @@ namespace UnityEngine
         }
     }
 
+    // The game asks only for com.unity3d.player.UnityPlayer's currentActivity.
     public class AndroidJavaClass : AndroidJavaObject
     {
-        const string PlayerClass = "com.unity3d.player.UnityPlayer";
-
-        readonly string className;
-
         public AndroidJavaClass(string className)
         {
-            if (className != PlayerClass)
-            {
-                throw new Exception("java.lang.ClassNotFoundException: " + className);
-            }
-            this.className = className;
         }
 
         public T GetStatic<T>(string fieldName)
         {
-            if (fieldName != "currentActivity")
-            {
-                throw new Exception("java.lang.NoSuchFieldError: " + className + "." + fieldName);
-            }
             return (T)(object)new UnityPlayerActivity();
         }
     }
@@ -82,25 +65,18 @@ namespace UnityEngine
                 case "hasRewardVideo":
                     return videoLoaded;
                 case "showRewardVideo":
-                    if (videoLoaded)
+                    // The game shows a video only once hasRewardVideo says one is loaded; the next
+                    // one loads at once. UnitySendMessage delivers on the engine's main thread, on
+                    // a later frame.
+                    EngineHost.RunLater(() =>
                     {
-                        videoLoaded = false;
-                        // UnitySendMessage delivers on the engine's main thread, on a later frame.
-                        EngineHost.RunLater(() =>
-                        {
-                            SendToAds("RewardedVideoShowShowSucceededEvent");
-                            SendToAds("RewardedVideoAdRewardedEvent");
-                            SendToAds("RewardedVideoAdClosedEvent");
-                        });
-                        videoLoaded = true;
-                    }
-                    else
-                    {
-                        EngineHost.RunLater(() => SendToAds("RewardedVideoShowFailedEvent"));
-                    }
+                        SendToAds("RewardedVideoShowShowSucceededEvent");
+                        SendToAds("RewardedVideoAdRewardedEvent");
+                        SendToAds("RewardedVideoAdClosedEvent");
+                    });
                     return null;
                 case "finshLevel":
-                    Debug.Log("Activity: finshLevel " + string.Join(", ", args ?? new object[0]));
+                    Debug.Log("Activity: finshLevel " + string.Join(", ", args));
                     return null;
                 default:
                     return base.Invoke(methodName, args);

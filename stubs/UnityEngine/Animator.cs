@@ -1,9 +1,8 @@
 // The engine stand-in: Animator, standing in for an animation controller that the scene stand-in
 // sets up with AddState: states with a length and a next state. Play enters a state; each frame
 // its time advances; at its length the state is left (OnStateExit on its StateMachineBehaviours)
-// and the next one entered. Bool parameters are kept. Also StateMachineBehaviour and
-// AnimatorStateInfo.
-using System;
+// and the next one entered. No state reads a parameter, so SetBool keeps nothing. Also
+// StateMachineBehaviour and AnimatorStateInfo.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,36 +17,24 @@ namespace UnityEngine
             public StateMachineBehaviour[] behaviours;
         }
 
-        readonly Dictionary<string, State> states = new Dictionary<string, State>(StringComparer.Ordinal);
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>(StringComparer.Ordinal);
+        readonly Dictionary<string, State> states = new Dictionary<string, State>();
         State current;
         double stateTime;
-        int plays;
 
         // Stand-in only: a state lasting length seconds, followed by next (null: idle).
         public void AddState(string name, float length, string next, params StateMachineBehaviour[] behaviours)
         {
-            states[name] = new State { name = name, length = length, next = next, behaviours = behaviours ?? new StateMachineBehaviour[0] };
+            states[name] = new State { name = name, length = length, next = next, behaviours = behaviours };
         }
 
         public void Play(string stateName)
         {
-            plays++;
-            if (!states.TryGetValue(stateName, out current))
-            {
-                Debug.LogWarning("Animator.Play: state " + stateName + " could not be found");
-            }
+            current = states[stateName];
             stateTime = 0;
         }
 
         public void SetBool(string name, bool value)
         {
-            bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out bool value) && value;
         }
 
         internal override void Tick(float deltaTime)
@@ -62,22 +49,17 @@ namespace UnityEngine
                 return;
             }
             State leaving = current;
-            int playsBefore = plays;
             foreach (StateMachineBehaviour behaviour in leaving.behaviours)
             {
                 Messages.Guard(() => behaviour.OnStateExit(this, new AnimatorStateInfo(leaving.name), 0));
             }
-            // A Play from a behaviour wins over the next state.
-            if (plays == playsBefore && current == leaving)
+            if (leaving.next == null)
             {
-                if (leaving.next == null)
-                {
-                    current = null;
-                }
-                else
-                {
-                    Play(leaving.next);
-                }
+                current = null;
+            }
+            else
+            {
+                Play(leaving.next);
             }
         }
     }
@@ -100,7 +82,7 @@ namespace UnityEngine
 
         public bool IsName(string name)
         {
-            return name == stateName || name == "Base Layer." + stateName;
+            return name == stateName;
         }
     }
 }

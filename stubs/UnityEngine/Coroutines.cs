@@ -1,8 +1,7 @@
 // The engine stand-in: coroutines and what they yield. A coroutine runs to its first yield at
 // once, then resumes each frame after Update: null waits a frame, WaitForSeconds a time,
-// WaitForEndOfFrame the frame's end, a CustomYieldInstruction until keepWaiting is false, a
-// Coroutine until it ends; a nested IEnumerator runs in place. Deactivating or destroying the
-// object stops them.
+// WaitForEndOfFrame the frame's end, a CustomYieldInstruction until keepWaiting is false.
+// Deactivating or destroying the object stops them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,11 +9,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -24,46 +19,31 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum Wait
         {
             Frame,
             Seconds,
             EndOfFrame,
-            Custom,
-            Routine
+            Custom
         }
 
         internal MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal Wait wait;
         internal int yieldFrame;
         internal double resumeAt;
-        internal object waitingOn;
+        internal CustomYieldInstruction waitingOn;
         internal bool done;
 
         internal Coroutine()
@@ -77,36 +57,15 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            if (routine == null)
-            {
-                throw new NullReferenceException("StartCoroutine: routine is null");
-            }
             if (!owner.IsAlive || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = owner, routine = routine };
             running.Add(co);
             Run(co);
             return co;
-        }
-
-        internal static void Stop(Coroutine co)
-        {
-            if (co != null)
-            {
-                co.done = true;
-            }
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in running.Where(c => !c.done && ReferenceEquals(c.owner, owner) && c.stack.Last() == routine))
-            {
-                co.done = true;
-            }
         }
 
         internal static void StopOwnedBy(Component owner)
@@ -120,7 +79,7 @@ namespace UnityEngine
         // Stops the coroutines of every script at or below the object.
         internal static void StopUnder(GameObject go)
         {
-            foreach (Coroutine co in running.Where(c => c.owner.owner != null && c.owner.owner.transformValue.IsChildOf(go.transformValue)))
+            foreach (Coroutine co in running.Where(c => c.owner.owner.transformValue.IsChildOf(go.transformValue)))
             {
                 co.done = true;
             }
@@ -175,73 +134,55 @@ namespace UnityEngine
                     return frame > co.yieldFrame;
                 case Coroutine.Wait.Seconds:
                     return frame > co.yieldFrame && EngineHost.time + 1e-9 >= co.resumeAt;
-                case Coroutine.Wait.Custom:
-                    return frame > co.yieldFrame && !((CustomYieldInstruction)co.waitingOn).keepWaiting;
                 default:
-                    return frame > co.yieldFrame && ((Coroutine)co.waitingOn).done;
+                    return frame > co.yieldFrame && !co.waitingOn.keepWaiting;
             }
         }
 
-        // Steps the routine (and the routines it nests) to its next wait.
+        // Steps the routine to its next wait.
         static void Run(Coroutine co)
         {
-            while (!co.done)
+            bool more;
+            try
             {
-                IEnumerator top = co.stack.Peek();
-                bool more;
-                try
-                {
-                    more = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    co.done = true;
-                    return;
-                }
-                if (co.done)
-                {
-                    return;
-                }
-                if (!more)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0)
+                more = co.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                co.done = true;
+                return;
+            }
+            if (!more)
+            {
+                co.done = true;
+            }
+            if (co.done)
+            {
+                return;
+            }
+            co.yieldFrame = EngineHost.frameCount;
+            switch (co.routine.Current)
+            {
+                case WaitForSeconds seconds:
+                    co.wait = Coroutine.Wait.Seconds;
+                    co.resumeAt = EngineHost.time + seconds.seconds;
+                    break;
+                case WaitForEndOfFrame _:
+                    // This frame's end if it has not come yet, else the next frame's.
+                    co.wait = Coroutine.Wait.EndOfFrame;
+                    if (!EngineHost.stepping || EngineHost.inEndOfFrame)
                     {
-                        co.done = true;
+                        co.yieldFrame++;
                     }
-                    continue;
-                }
-                object yielded = top.Current;
-                co.yieldFrame = EngineHost.frameCount;
-                co.waitingOn = yielded;
-                switch (yielded)
-                {
-                    case WaitForSeconds seconds:
-                        co.wait = Coroutine.Wait.Seconds;
-                        co.resumeAt = EngineHost.time + seconds.seconds;
-                        return;
-                    case WaitForEndOfFrame _:
-                        // This frame's end if it has not come yet, else the next frame's.
-                        co.wait = Coroutine.Wait.EndOfFrame;
-                        if (!EngineHost.stepping || EngineHost.inEndOfFrame)
-                        {
-                            co.yieldFrame++;
-                        }
-                        return;
-                    case CustomYieldInstruction _:
-                        co.wait = Coroutine.Wait.Custom;
-                        return;
-                    case Coroutine _:
-                        co.wait = Coroutine.Wait.Routine;
-                        return;
-                    case IEnumerator nested:
-                        co.stack.Push(nested);
-                        continue;
-                    default:
-                        co.wait = Coroutine.Wait.Frame;
-                        return;
-                }
+                    break;
+                case CustomYieldInstruction custom:
+                    co.wait = Coroutine.Wait.Custom;
+                    co.waitingOn = custom;
+                    break;
+                default:
+                    co.wait = Coroutine.Wait.Frame;
+                    break;
             }
         }
     }

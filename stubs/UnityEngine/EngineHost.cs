@@ -27,8 +27,6 @@ namespace UnityEngine
         internal static int frameCount;
         internal static double time;
         internal static bool mouseDown;
-        internal static bool mouseHeld;
-        internal static bool mouseUp;
         internal static Vector3 mousePosition;
 
         static long lastSerial;
@@ -36,7 +34,7 @@ namespace UnityEngine
         static Vector3 pressPosition;
         static List<Action> later = new List<Action>();
         static readonly List<Invocation> invokes = new List<Invocation>();
-        static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
+        static readonly List<Object> destroys = new List<Object>();
         static HashSet<(long, long)> contacts = new HashSet<(long, long)>();
         static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
 
@@ -68,12 +66,12 @@ namespace UnityEngine
         public static void RunInitializers(Assembly assembly, RuntimeInitializeLoadType when)
         {
             const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            foreach (Type type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            foreach (Type type in assembly.GetTypes())
             {
                 foreach (MethodInfo method in type.GetMethods(flags))
                 {
                     var mark = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-                    if (mark != null && mark.loadType == when && method.GetParameters().Length == 0)
+                    if (mark != null && mark.loadType == when)
                     {
                         Messages.Invoke(null, method, null);
                     }
@@ -103,19 +101,11 @@ namespace UnityEngine
         // scene is loading, so that its Awake has not run.
         public static void RegisterPrefab(string name, GameObject prefab)
         {
-            if (ReferenceEquals(prefab, null))
-            {
-                throw new ArgumentNullException(nameof(prefab));
-            }
             prefab.isAsset = true;
-            if (prefab.transformValue.parentValue != null)
-            {
-                prefab.transformValue.SetParent(null, false);
-            }
             prefabs[name] = prefab;
         }
 
-        // The next Step: button 0 goes down at this screen position; the Step after, it goes up.
+        // The next Step: button 0 goes down at this screen position.
         public static void Press(Vector3 screenPosition)
         {
             pressQueued = true;
@@ -159,10 +149,6 @@ namespace UnityEngine
         // One frame of 1/60 s.
         public static void Step()
         {
-            if (stepping)
-            {
-                throw new InvalidOperationException("EngineHost.Step called from inside a frame");
-            }
             stepping = true;
             try
             {
@@ -213,19 +199,11 @@ namespace UnityEngine
 
         static void UpdateInput()
         {
+            mouseDown = pressQueued;
             if (pressQueued)
             {
                 pressQueued = false;
-                mouseDown = true;
-                mouseHeld = true;
-                mouseUp = false;
                 mousePosition = pressPosition;
-            }
-            else
-            {
-                mouseUp = mouseHeld;
-                mouseDown = false;
-                mouseHeld = false;
             }
         }
 
@@ -317,35 +295,26 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            if (!ReferenceEquals(obj, null))
-            {
-                destroys.Add(new KeyValuePair<Object, double>(obj, time + delay));
-            }
+            destroys.Add(obj);
         }
 
+        // Destroys that OnDestroy asks for run in the same frame.
         static void RunPendingDestroys()
         {
-            for (int round = 0; round < 100; round++)
+            while (destroys.Count > 0)
             {
-                var due = destroys.Where(d => d.Value <= time + 1e-9).ToList();
-                if (due.Count == 0)
-                {
-                    return;
-                }
-                foreach (KeyValuePair<Object, double> d in due)
-                {
-                    destroys.Remove(d);
-                    DestroyNow(d.Key);
-                }
+                Object obj = destroys[0];
+                destroys.RemoveAt(0);
+                DestroyNow(obj);
             }
         }
 
         // OnDestroy (any access) on each component whose Awake ran, then the object is gone.
         internal static void DestroyNow(Object obj)
         {
-            if (ReferenceEquals(obj, null) || obj.destroyed || obj.destroying)
+            if (obj.destroyed || obj.destroying)
             {
                 return;
             }
@@ -353,12 +322,6 @@ namespace UnityEngine
             {
                 case GameObject go:
                     DestroyTree(go);
-                    break;
-                case Transform _:
-                    Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                    break;
-                case Component c when c.owner == null:
-                    c.destroyed = true;
                     break;
                 case Component c:
                     c.destroying = true;
@@ -375,9 +338,6 @@ namespace UnityEngine
                     c.owner.components.Remove(c);
                     components.Remove(c);
                     break;
-                default:
-                    obj.destroyed = true;
-                    break;
             }
         }
 
@@ -390,7 +350,7 @@ namespace UnityEngine
                 o.destroying = true;
             }
             Coroutines.StopUnder(go);
-            invokes.RemoveAll(i => i.owner.owner != null && i.owner.owner.destroying);
+            invokes.RemoveAll(i => i.owner.owner.destroying);
             foreach (GameObject o in tree)
             {
                 foreach (Component c in o.components.ToArray())
@@ -426,33 +386,22 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && i.method == method);
         }
 
         static void RunDueInvokes()
         {
             foreach (Invocation i in invokes.Where(i => i.at <= time + 1e-9).OrderBy(i => i.at).ToList())
             {
-                if (!invokes.Remove(i) || !i.owner.IsAlive)
+                // Skipped when an earlier call cancelled it.
+                if (invokes.Remove(i))
                 {
-                    continue;
+                    Messages.Invoke(i.owner, Messages.Find(i.owner.GetType(), i.method, false, null), null);
                 }
-                MethodInfo method = Messages.Find(i.owner.GetType(), i.method, false, null);
-                if (method == null)
-                {
-                    Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
-                    continue;
-                }
-                Messages.Invoke(i.owner, method, null);
             }
         }
 
-        internal static void SendMessage(GameObject go, string name, bool hasValue, object value, SendMessageOptions options)
+        internal static void SendMessage(GameObject go, string name, object value, SendMessageOptions options)
         {
             bool received = false;
             foreach (Component c in go.components.ToArray())
@@ -461,7 +410,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                MethodInfo method = Messages.Find(c.GetType(), name, hasValue, value);
+                MethodInfo method = Messages.Find(c.GetType(), name, true, value);
                 if (method != null)
                 {
                     received = true;
@@ -487,7 +436,7 @@ namespace UnityEngine
                 {
                     BoxCollider2D a = boxes[i].box;
                     BoxCollider2D b = boxes[j].box;
-                    if (a.owner == b.owner || !Overlap(boxes[i].corners, boxes[j].corners))
+                    if (!Overlap(boxes[i].corners, boxes[j].corners))
                     {
                         continue;
                     }
@@ -504,8 +453,8 @@ namespace UnityEngine
             {
                 if (a.IsAlive && b.IsAlive)
                 {
-                    SendMessage(a.owner, "OnTriggerEnter2D", true, b, SendMessageOptions.DontRequireReceiver);
-                    SendMessage(b.owner, "OnTriggerEnter2D", true, a, SendMessageOptions.DontRequireReceiver);
+                    SendMessage(a.owner, "OnTriggerEnter2D", b, SendMessageOptions.DontRequireReceiver);
+                    SendMessage(b.owner, "OnTriggerEnter2D", a, SendMessageOptions.DontRequireReceiver);
                 }
             }
         }
@@ -558,7 +507,7 @@ namespace UnityEngine
         // parameter takes the value, else one without parameters.
         internal static MethodInfo Find(Type type, string name, bool hasValue, object value)
         {
-            Type valueType = !hasValue ? null : value == null ? typeof(DBNull) : value.GetType();
+            Type valueType = hasValue ? value.GetType() : null;
             if (cache.TryGetValue((type, name, valueType), out MethodInfo found))
             {
                 return found;
@@ -568,7 +517,7 @@ namespace UnityEngine
                 MethodInfo none = null;
                 foreach (MethodInfo m in t.GetMethods(Declared))
                 {
-                    if (m.Name != name || m.IsGenericMethodDefinition)
+                    if (m.Name != name)
                     {
                         continue;
                     }
@@ -577,7 +526,7 @@ namespace UnityEngine
                     {
                         none = m;
                     }
-                    else if (parameters.Length == 1 && hasValue && Accepts(parameters[0].ParameterType, value))
+                    else if (parameters.Length == 1 && hasValue && parameters[0].ParameterType.IsInstanceOfType(value))
                     {
                         found = m;
                     }
@@ -586,15 +535,6 @@ namespace UnityEngine
             }
             cache[(type, name, valueType)] = found;
             return found;
-        }
-
-        static bool Accepts(Type parameter, object value)
-        {
-            if (value == null)
-            {
-                return !parameter.IsValueType || Nullable.GetUnderlyingType(parameter) != null;
-            }
-            return parameter.IsInstanceOfType(value);
         }
 
         internal static void Call(Component target, string name)

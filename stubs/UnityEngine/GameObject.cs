@@ -21,7 +21,6 @@ namespace UnityEngine
         internal Transform transformValue;
         internal bool activeSelfValue = true;
         internal bool isAsset;
-        internal readonly long serial = EngineHost.NextSerial();
 
         public GameObject() : this("New Game Object")
         {
@@ -56,11 +55,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return transformValue; }
-        }
-
-        public bool activeSelf
-        {
-            get { return activeSelfValue; }
         }
 
         public bool activeInHierarchy
@@ -102,27 +96,11 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-            {
-                Debug.LogError("AddComponent: " + componentType + " is not a component type that can be added");
-                return null;
-            }
-            if (typeof(Transform).IsAssignableFrom(componentType))
-            {
-                if (componentType == typeof(RectTransform) && !(transformValue is RectTransform))
-                {
-                    transformValue.ReplaceWith(new RectTransform());
-                }
-                return transformValue;
-            }
             foreach (RequireComponent require in componentType.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (GetComponent(require.m_Type0) == null)
                 {
-                    if (needed != null && GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
@@ -148,27 +126,12 @@ namespace UnityEngine
             return components.FirstOrDefault(type.IsInstanceOfType);
         }
 
-        public T[] GetComponents<T>()
-        {
-            return components.OfType<T>().ToArray();
-        }
-
         // The object itself always; children only while active in the hierarchy, unless asked.
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
             var found = new List<T>();
-            Collect(transformValue, includeInactive, found, true);
+            Collect(transformValue, false, found, true);
             return found.Count > 0 ? found[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -200,51 +163,15 @@ namespace UnityEngine
 
         // Calls the method on every component of this object, whatever its access; a method
         // without parameters is called when a value is given.
-        public void SendMessage(string methodName)
-        {
-            EngineHost.SendMessage(this, methodName, false, null, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, object value)
         {
-            EngineHost.SendMessage(this, methodName, true, value, SendMessageOptions.RequireReceiver);
+            EngineHost.SendMessage(this, methodName, value, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            EngineHost.SendMessage(this, methodName, true, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            EngineHost.SendMessage(this, methodName, false, null, options);
-        }
-
-        // A live scene object active in the hierarchy, by name, or by path ("a/b"; "/a/b" from a
-        // root); the first created wins.
+        // A live scene object active in the hierarchy, by name; the first created wins.
         public static GameObject Find(string name)
         {
-            bool rooted = name.StartsWith("/", StringComparison.Ordinal);
-            string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject go in EngineHost.objects)
-            {
-                if (!go.IsAlive || go.IsAsset || !go.activeInHierarchy)
-                {
-                    continue;
-                }
-                Transform t = go.transformValue;
-                int i = parts.Length - 1;
-                while (i >= 0 && t != null && t.owner.name == parts[i])
-                {
-                    t = t.parentValue;
-                    i--;
-                }
-                if (i < 0 && (!rooted || t == null))
-                {
-                    return go;
-                }
-            }
-            return null;
+            return EngineHost.objects.FirstOrDefault(go => go.IsAlive && !go.IsAsset && go.activeInHierarchy && go.name == name);
         }
     }
 }

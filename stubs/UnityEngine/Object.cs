@@ -3,11 +3,9 @@
 // Destroy acts at the end of the frame, DestroyImmediate at once; DontDestroyOnLoad and
 // FindObjectsOfType.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -82,44 +80,25 @@ namespace UnityEngine
             return id;
         }
 
-        public int GetInstanceID()
-        {
-            return id;
-        }
-
         public override string ToString()
         {
             return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
         }
 
+        // The game instantiates GameObjects only.
         public static Object Instantiate(Object original)
         {
-            return Cloner.Instantiate(original, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent);
+            return Cloner.Instantiate((GameObject)original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent);
+            return (T)(Object)Cloner.Instantiate(original as GameObject);
         }
 
         public static void Destroy(Object obj)
         {
-            EngineHost.ScheduleDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            EngineHost.ScheduleDestroy(obj, t);
+            EngineHost.ScheduleDestroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -130,37 +109,13 @@ namespace UnityEngine
         // Only one scene is ever loaded and none is unloaded, so every object already survives.
         public static void DontDestroyOnLoad(Object target)
         {
-            if (ReferenceEquals(target, null))
-            {
-                throw new ArgumentNullException(nameof(target));
-            }
         }
 
-        // Live scene objects active in the hierarchy (and inactive ones when asked), not prefabs.
+        // The components of live scene objects active in the hierarchy, not prefabs (the game looks
+        // for components only).
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return FindObjectsOfType<T>(false);
-        }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            var found = new List<T>();
-            if (typeof(T).IsAssignableFrom(typeof(GameObject)))
-            {
-                found.AddRange(EngineHost.objects.Where(go => Findable(go, includeInactive)).OfType<T>());
-            }
-            found.AddRange(EngineHost.components.Where(c => Findable(c.gameObject, includeInactive)).OfType<T>());
-            return found.ToArray();
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return FindObjectsOfType<T>().FirstOrDefault();
-        }
-
-        static bool Findable(GameObject go, bool includeInactive)
-        {
-            return go.IsAlive && !go.IsAsset && (includeInactive || go.activeInHierarchy);
+            return EngineHost.components.Where(c => c.owner.IsAlive && !c.owner.IsAsset && c.owner.activeInHierarchy).OfType<T>().ToArray();
         }
     }
 
@@ -174,22 +129,8 @@ namespace UnityEngine
     {
         const BindingFlags FieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Instantiate(Object original, Transform parent)
+        internal static GameObject Instantiate(GameObject source)
         {
-            if (original == null)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            GameObject source = original as GameObject;
-            if (source == null && original is Component component)
-            {
-                source = component.gameObject;
-            }
-            if (source == null)
-            {
-                throw new NotSupportedException("Instantiate stand-in: only GameObjects and components can be cloned, not " + original.GetType().Name);
-            }
-
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CloneTree(source, map);
             foreach (KeyValuePair<Object, Object> pair in map.ToList())
@@ -199,12 +140,8 @@ namespace UnityEngine
                     CopyFields(from, (Component)pair.Value, map);
                 }
             }
-            if (parent != null)
-            {
-                copy.transform.SetParent(parent, false);
-            }
             EngineHost.Wake(copy);
-            return original is GameObject ? copy : map[original];
+            return copy;
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
@@ -236,7 +173,7 @@ namespace UnityEngine
         // Every instance field of every class between the component's type and Component.
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            for (Type t = from.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(FieldFlags))
                 {
@@ -245,42 +182,11 @@ namespace UnityEngine
             }
         }
 
-        // References into the source tree go to their clones; arrays and lists of engine objects
-        // are copied; an event gets a fresh instance (listeners added at run time are not copied);
-        // any other reference is shared.
+        // References into the source tree go to their clones; any other value is shared (the
+        // prefabs' components hold no arrays, lists or events).
         static object Remap(object value, Dictionary<Object, Object> map)
         {
-            switch (value)
-            {
-                case null:
-                    return null;
-                case Object o:
-                    return map.TryGetValue(o, out Object clone) ? clone : o;
-                case UnityEventBase e:
-                    return Activator.CreateInstance(e.GetType(), true);
-                case Array array:
-                    var arrayCopy = (Array)array.Clone();
-                    for (int i = 0; i < arrayCopy.Length; i++)
-                    {
-                        if (arrayCopy.GetValue(i) is Object)
-                        {
-                            arrayCopy.SetValue(Remap(arrayCopy.GetValue(i), map), i);
-                        }
-                    }
-                    return arrayCopy;
-            }
-            Type type = value.GetType();
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)
-                && typeof(Object).IsAssignableFrom(type.GetGenericArguments()[0]))
-            {
-                var listCopy = (IList)Activator.CreateInstance(type);
-                foreach (object item in (IList)value)
-                {
-                    listCopy.Add(Remap(item, map));
-                }
-                return listCopy;
-            }
-            return value;
+            return value is Object o && map.TryGetValue(o, out Object clone) ? clone : value;
         }
     }
 }

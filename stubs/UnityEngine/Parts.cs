@@ -1,5 +1,5 @@
 // The engine stand-in: the built-in components that keep state and draw nothing: Camera,
-// SpriteRenderer and Sprite, ParticleSystem (plays for its duration), AudioSource and AudioClip
+// SpriteRenderer, ParticleSystem (plays for its duration), AudioSource and AudioClip
 // (the sound device: plays nothing, but is playing for the clip's length), and the 2D colliders
 // (BoxCollider2D, whose world box EngineHost checks for trigger contacts).
 using System;
@@ -7,24 +7,8 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class Sprite : Object
+    public class SpriteRenderer : Component
     {
-    }
-
-    public class Renderer : Component
-    {
-        bool enabledValue = true;
-
-        public bool enabled
-        {
-            get { return enabledValue; }
-            set { enabledValue = value; }
-        }
-    }
-
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
         public Color color = Color.white;
         public Vector2 size = Vector2.one;
     }
@@ -36,9 +20,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        // Stand-in only: how long one play lasts, and whether it starts over.
-        public float duration = 2f;
-        public bool loop;
+        // Stand-in only: how long one play lasts.
+        const float Duration = 2f;
 
         float playedFor;
         bool playing;
@@ -64,27 +47,14 @@ namespace UnityEngine
             }
         }
 
-        public void Stop(bool withChildren = true)
-        {
-            playing = false;
-            if (withChildren)
-            {
-                foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>(true))
-                {
-                    child.playing = false;
-                }
-            }
-        }
-
         internal override void Tick(float deltaTime)
         {
             if (playing)
             {
                 playedFor += deltaTime;
-                if (playedFor >= duration - 1e-4f)
+                if (playedFor >= Duration - 1e-4f)
                 {
-                    playedFor = 0f;
-                    playing = loop;
+                    playing = false;
                 }
             }
         }
@@ -102,47 +72,17 @@ namespace UnityEngine
 
         public float length => seconds;
 
-        // The length of a PCM wave file from its header; 0 for anything else.
+        // The length of a PCM wave file from its canonical 44-byte header (the "fmt " chunk, then
+        // "data"), as the game's sounds have.
         internal static float WaveLength(string file)
         {
-            try
+            using (var reader = new BinaryReader(File.OpenRead(file)))
             {
-                using (var reader = new BinaryReader(File.OpenRead(file)))
-                {
-                    if (new string(reader.ReadChars(4)) != "RIFF")
-                    {
-                        return 0f;
-                    }
-                    reader.ReadInt32();
-                    reader.ReadChars(4);
-                    int byteRate = 0;
-                    while (reader.BaseStream.Position + 8 <= reader.BaseStream.Length)
-                    {
-                        string chunk = new string(reader.ReadChars(4));
-                        int size = reader.ReadInt32();
-                        if (chunk == "fmt ")
-                        {
-                            reader.ReadInt16();
-                            reader.ReadInt16();
-                            reader.ReadInt32();
-                            byteRate = reader.ReadInt32();
-                            reader.BaseStream.Seek(size - 12, SeekOrigin.Current);
-                        }
-                        else if (chunk == "data")
-                        {
-                            return byteRate > 0 ? (float)size / byteRate : 0f;
-                        }
-                        else
-                        {
-                            reader.BaseStream.Seek(size + (size & 1), SeekOrigin.Current);
-                        }
-                    }
-                }
+                reader.BaseStream.Seek(28, SeekOrigin.Begin);
+                int byteRate = reader.ReadInt32();
+                reader.BaseStream.Seek(40, SeekOrigin.Begin);
+                return (float)reader.ReadInt32() / byteRate;
             }
-            catch (IOException)
-            {
-            }
-            return 0f;
         }
     }
 
@@ -150,8 +90,8 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         public bool mute;
+        // The game's sources get their clip only after Awake, so none plays on awake.
         public bool playOnAwake = true;
 
         float playingFor = -1f;
@@ -160,17 +100,10 @@ namespace UnityEngine
         // Playing from Play until the clip's end (for ever when looping), or during a one-shot.
         public bool isPlaying => playingFor >= 0f || oneShotLeft > 0f;
 
-        void Awake()
-        {
-            if (playOnAwake && clip != null)
-            {
-                Play();
-            }
-        }
-
+        // The game plays only once a clip is set.
         public void Play()
         {
-            playingFor = clip != null ? 0f : -1f;
+            playingFor = 0f;
         }
 
         public void Stop()
@@ -180,10 +113,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip shot)
         {
-            if (shot != null)
-            {
-                oneShotLeft = Math.Max(oneShotLeft, shot.length);
-            }
+            oneShotLeft = Math.Max(oneShotLeft, shot.length);
         }
 
         internal override void Tick(float deltaTime)
@@ -191,7 +121,7 @@ namespace UnityEngine
             if (playingFor >= 0f)
             {
                 playingFor += deltaTime;
-                if (clip == null || (!loop && playingFor >= clip.length))
+                if (!loop && playingFor >= clip.length)
                 {
                     playingFor = -1f;
                 }
@@ -202,7 +132,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
     }
 
     public class BoxCollider2D : Collider2D
@@ -216,10 +145,10 @@ namespace UnityEngine
             float h = size.y / 2;
             return new Vector2[]
             {
-                transform.TransformPoint(new Vector3(offset.x - w, offset.y - h, 0)),
-                transform.TransformPoint(new Vector3(offset.x + w, offset.y - h, 0)),
-                transform.TransformPoint(new Vector3(offset.x + w, offset.y + h, 0)),
-                transform.TransformPoint(new Vector3(offset.x - w, offset.y + h, 0))
+                transform.TransformPoint(new Vector3(-w, -h, 0)),
+                transform.TransformPoint(new Vector3(w, -h, 0)),
+                transform.TransformPoint(new Vector3(w, h, 0)),
+                transform.TransformPoint(new Vector3(-w, h, 0))
             };
         }
     }

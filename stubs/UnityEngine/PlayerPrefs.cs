@@ -1,5 +1,5 @@
 // The engine stand-in: PlayerPrefs, the saved key and value store, kept in the file that the host
-// names with EngineHost.SetPrefsFile (one line a key: key, type (int, float or string) and value,
+// names with EngineHost.SetPrefsFile (one line a key: key, type (int or string) and value,
 // tab-separated, with \\, \t, \n and \r escaped), read then and written by Save. Without a file it
 // lives in memory only.
 using System;
@@ -14,7 +14,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, KeyValuePair<string, string>> values = new Dictionary<string, KeyValuePair<string, string>>(StringComparer.Ordinal);
-        static readonly string[] Types = { "int", "float", "string" };
+        static readonly string[] Types = { "int", "string" };
         static string file;
 
         internal static void UseFile(string path)
@@ -83,16 +83,6 @@ namespace UnityEngine
             values[key] = new KeyValuePair<string, string>("int", value.ToString(CultureInfo.InvariantCulture));
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Get(key, "float", out string text) && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value) ? value : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            values[key] = new KeyValuePair<string, string>("float", value.ToString("R", CultureInfo.InvariantCulture));
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Get(key, "string", out string text) ? text : defaultValue;
@@ -100,7 +90,7 @@ namespace UnityEngine
 
         public static void SetString(string key, string value)
         {
-            values[key] = new KeyValuePair<string, string>("string", value ?? "");
+            values[key] = new KeyValuePair<string, string>("string", value);
         }
 
         // A key stored with another type reads as missing, as in the engine.

@@ -8,22 +8,19 @@ using System.Globalization;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { NonConsumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    // The stand-in store always initialises: it has every product the game sets up.
+    public enum InitializationFailureReason { }
 
     /// <summary>Stand-in only: the store's side, its catalogue and what the account has paid for.</summary>
     public static class StoreAccount
     {
-        /// <summary>The store owner's catalogue for this app, in US dollars. A product without a price is not available.</summary>
+        /// <summary>The store owner's catalogue for this app, in US dollars.</summary>
         public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>
         {
             { "remove_ads", 2.99m },
@@ -60,84 +57,64 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        public static ConfigurationBuilder Instance(IPurchasingModule module)
         {
             return new ConfigurationBuilder();
         }
 
+        // The game sets up non-consumable products only.
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            definitions.RemoveAll(d => d.id == id);
-            definitions.Add(new ProductDefinition(id, type));
+            definitions.Add(new ProductDefinition(id));
             return this;
         }
     }
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; }
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
     {
         internal ProductMetadata(decimal price)
         {
-            localizedPrice = price;
             localizedPriceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
-            isoCurrencyCode = "USD";
         }
 
         public string localizedPriceString { get; }
-        public decimal localizedPrice { get; }
-        public string isoCurrencyCode { get; }
     }
 
     public class Product
     {
-        internal Product(ProductDefinition definition, bool available, decimal price)
+        internal Product(ProductDefinition definition, decimal price)
         {
             this.definition = definition;
-            availableToPurchase = available;
             metadata = new ProductMetadata(price);
         }
 
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
-        public bool availableToPurchase { get; }
-        public bool hasReceipt { get; private set; }
-        public string receipt { get; private set; }
-
-        internal void GiveReceipt()
-        {
-            hasReceipt = true;
-            receipt = "{\"Store\":\"StandInStore\",\"ProductId\":\"" + definition.id + "\"}";
-        }
+        public bool hasReceipt { get; internal set; }
     }
 
     public class ProductCollection
     {
-        readonly Product[] products;
+        internal readonly Product[] all;
 
         internal ProductCollection(Product[] products)
         {
-            this.products = products;
-        }
-
-        public Product[] all
-        {
-            get { return (Product[])products.Clone(); }
+            all = products;
         }
 
         public Product WithID(string id)
         {
-            return Array.Find(products, p => p.definition.id == id);
+            return Array.Find(all, p => p.definition.id == id);
         }
     }
 
@@ -181,27 +158,13 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            var definitions = builder.definitions.ToArray();
             EngineHost.RunLater(() =>
             {
                 var products = new List<Product>();
-                bool anyAvailable = false;
-                foreach (var definition in definitions)
+                foreach (var definition in builder.definitions)
                 {
-                    bool available = StoreAccount.Prices.TryGetValue(definition.id, out decimal price);
-                    anyAvailable |= available;
-                    var product = new Product(definition, available, price);
                     // The store reports what the account already owns.
-                    if (available && definition.type != ProductType.Consumable && StoreAccount.IsPaid(definition.id))
-                    {
-                        product.GiveReceipt();
-                    }
-                    products.Add(product);
-                }
-                if (!anyAvailable)
-                {
-                    listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-                    return;
+                    products.Add(new Product(definition, StoreAccount.Prices[definition.id]) { hasReceipt = StoreAccount.IsPaid(definition.id) });
                 }
                 var store = new Store(listener, new ProductCollection(products.ToArray()));
                 listener.OnInitialized(store, store);
@@ -221,9 +184,10 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; }
 
+            // The game asks for the Apple extension only.
             public T GetExtension<T>() where T : IStoreExtension
             {
-                return this is T extension ? extension : default(T);
+                return (T)(object)this;
             }
 
             public void InitiatePurchase(string productId)
@@ -231,13 +195,9 @@ namespace UnityEngine.Purchasing
                 EngineHost.RunLater(() =>
                 {
                     var product = products.WithID(productId);
-                    if (product == null || !product.availableToPurchase)
+                    if (StoreAccount.IsPaid(productId))
                     {
-                        listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
-                    }
-                    else if (StoreAccount.IsPaid(productId))
-                    {
-                        product.GiveReceipt();
+                        product.hasReceipt = true;
                         listener.ProcessPurchase(new PurchaseEventArgs(product));
                     }
                     else
@@ -253,17 +213,13 @@ namespace UnityEngine.Purchasing
                 {
                     foreach (var product in products.all)
                     {
-                        if (product.availableToPurchase && product.definition.type != ProductType.Consumable
-                            && StoreAccount.IsPaid(product.definition.id))
+                        if (StoreAccount.IsPaid(product.definition.id))
                         {
-                            product.GiveReceipt();
+                            product.hasReceipt = true;
                             listener.ProcessPurchase(new PurchaseEventArgs(product));
                         }
                     }
-                    if (callback != null)
-                    {
-                        callback(true);
-                    }
+                    callback(true);
                 });
             }
         }
@@ -272,6 +228,7 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine.Purchasing.Security
 {
-    /// <summary>Raised when a receipt fails validation; the stand-in store never validates, so nothing raises it.</summary>
+    /// <summary>Raised when a receipt fails validation; the stand-in store never validates, so nothing raises it. It
+    /// holds the namespace, which a script imports.</summary>
     public class IAPSecurityException : System.Exception { }
 }

@@ -12,8 +12,8 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        static readonly string[] TextExtensions = { ".txt", ".csv", ".xml", ".json" };
-        static readonly string[] SoundExtensions = { ".wav", ".ogg", ".mp3" };
+        static readonly string[] TextExtensions = { ".csv", ".xml" };
+        static readonly string[] SoundExtensions = { ".wav" };
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.Ordinal);
 
         public static Object Load(string path)
@@ -41,20 +41,16 @@ namespace UnityEngine
 
         static IEnumerable<Object> Candidates(string path)
         {
-            string directory = Path.Combine(EngineHost.ResourcesFolder, Path.GetDirectoryName(path) ?? "");
-            string baseName = Path.GetFileName(path);
-            string[] files = Directory.Exists(directory)
-                ? Directory.GetFiles(directory).Where(f => Path.GetFileNameWithoutExtension(f) == baseName).OrderBy(f => f, StringComparer.Ordinal).ToArray()
-                : new string[0];
-            foreach (string file in files.Where(f => TextExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())))
+            string[] files = Directory.GetFiles(EngineHost.ResourcesFolder).Where(f => Path.GetFileNameWithoutExtension(f) == path).OrderBy(f => f, StringComparer.Ordinal).ToArray();
+            foreach (string file in files.Where(f => TextExtensions.Contains(Path.GetExtension(f))))
             {
-                yield return Cached(file, () => new TextAsset(File.ReadAllText(file, Encoding.UTF8)) { name = baseName });
+                yield return Cached(file, () => new TextAsset(File.ReadAllText(file, Encoding.UTF8)) { name = path });
             }
-            foreach (string file in files.Where(f => SoundExtensions.Contains(Path.GetExtension(f).ToLowerInvariant())))
+            foreach (string file in files.Where(f => SoundExtensions.Contains(Path.GetExtension(f))))
             {
-                yield return Cached(file, () => new AudioClip(baseName, AudioClip.WaveLength(file)));
+                yield return Cached(file, () => new AudioClip(path, AudioClip.WaveLength(file)));
             }
-            if (EngineHost.prefabs.TryGetValue(path, out GameObject prefab) && prefab != null)
+            if (EngineHost.prefabs.TryGetValue(path, out GameObject prefab))
             {
                 yield return prefab;
             }
@@ -75,50 +71,23 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        readonly string content;
-
         public TextAsset(string text)
         {
-            content = text ?? "";
+            this.text = text;
         }
 
-        public string text => content;
-
-        public byte[] bytes => Encoding.UTF8.GetBytes(content);
-
-        public override string ToString()
-        {
-            return content;
-        }
+        public string text { get; }
     }
 
-    // Reads a file:// address at once; any other address fails, as without a network.
+    // Reads a file:// address at once (the game asks for no other).
     public class WWW : CustomYieldInstruction
     {
-        readonly string content = "";
-
         public WWW(string url)
         {
-            this.url = url;
-            try
-            {
-                if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-                {
-                    throw new IOException("no network in the stand-in");
-                }
-                content = File.ReadAllText(new Uri(url).LocalPath, Encoding.UTF8);
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is UriFormatException)
-            {
-                error = e.Message;
-            }
+            text = File.ReadAllText(new Uri(url).LocalPath, Encoding.UTF8);
         }
 
-        public string url { get; }
-
-        public string text => content;
-
-        public string error { get; }
+        public string text { get; }
 
         public bool isDone => true;
 

@@ -11,15 +11,9 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
+        LinuxPlayer = 13
     }
 
     public enum SystemLanguage
@@ -36,13 +30,6 @@ namespace UnityEngine
         NotReachable,
         ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
-    }
-
-    public class UnityException : Exception
-    {
-        public UnityException(string message) : base(message)
-        {
-        }
     }
 
     public static class Application
@@ -64,8 +51,6 @@ namespace UnityEngine
         }
 
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-
-        public static string persistentDataPath => Path.Combine(AppContext.BaseDirectory, "PersistentData");
 
         // The current UI culture's language by its English name ("French"); English when the
         // culture is invariant or its language is not one of the engine's.
@@ -104,13 +89,8 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition => EngineHost.mousePosition;
 
-        public static int touchCount => 0;
-
-        public static bool GetMouseButtonDown(int button) => button == 0 && EngineHost.mouseDown;
-
-        public static bool GetMouseButton(int button) => button == 0 && EngineHost.mouseHeld;
-
-        public static bool GetMouseButtonUp(int button) => button == 0 && EngineHost.mouseUp;
+        // The game asks for button 0 only.
+        public static bool GetMouseButtonDown(int button) => EngineHost.mouseDown;
     }
 
     public static class Time
@@ -120,8 +100,6 @@ namespace UnityEngine
         public static float deltaTime => EngineHost.DeltaTime;
 
         public static float time => (float)EngineHost.time;
-
-        public static int frameCount => EngineHost.frameCount;
 
         public static float fixedDeltaTime
         {
@@ -157,19 +135,9 @@ namespace UnityEngine
             Console.Error.WriteLine(Text(message));
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Console.Error.WriteLine("Warning: " + Text(message));
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
         }
 
         public static void LogError(object message)
@@ -177,19 +145,9 @@ namespace UnityEngine
             Console.Error.WriteLine("Error: " + Text(message));
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
         public static void LogException(Exception exception)
         {
             Console.Error.WriteLine("Exception: " + exception);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
 
         static string Text(object message)

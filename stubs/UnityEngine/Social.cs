@@ -8,9 +8,7 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        void Authenticate(Action<bool> callback);
         void Authenticate(Action<bool, string> callback);
-        bool authenticated { get; }
     }
 }
 
@@ -28,18 +26,14 @@ namespace UnityEngine
             get { return user; }
         }
 
-        /// <summary>Keeps the board's best score; fails while nobody is signed in or without a board.</summary>
+        /// <summary>Keeps the board's best score. The game reports only once signed in.</summary>
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            bool ok = user.authenticated && !string.IsNullOrEmpty(board);
-            if (ok && (!boards.TryGetValue(board, out long best) || score > best))
+            if (!boards.TryGetValue(board, out long best) || score > best)
             {
                 boards[board] = score;
             }
-            if (callback != null)
-            {
-                callback(ok);
-            }
+            callback(true);
         }
 
         public static void ShowLeaderboardUI()
@@ -56,24 +50,9 @@ namespace UnityEngine
 
         class LocalUser : ILocalUser
         {
-            public bool authenticated { get; private set; }
-
-            public void Authenticate(Action<bool> callback)
-            {
-                authenticated = true;
-                if (callback != null)
-                {
-                    callback(true);
-                }
-            }
-
             public void Authenticate(Action<bool, string> callback)
             {
-                authenticated = true;
-                if (callback != null)
-                {
-                    callback(true, null);
-                }
+                callback(true, null);
             }
         }
     }

@@ -2,14 +2,13 @@
 // position, Euler rotation and scale, and the world position through the parents' position,
 // rotation and scale; RectTransform, the UI transform (anchoredPosition, sizeDelta, offsets).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Num = System.Numerics;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
@@ -46,12 +45,6 @@ namespace UnityEngine
             set { localPositionValue = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return ToEuler(WorldRotation); }
-            set { localEulerValue = ToEuler(Num.Quaternion.Inverse(ParentRotation) * FromEuler(value)); }
-        }
-
         public Vector3 lossyScale
         {
             get { return parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue); }
@@ -83,10 +76,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            if (index < 0 || index >= children.Count)
-            {
-                throw new UnityException("Transform child out of bounds");
-            }
             return children[index];
         }
 
@@ -96,10 +85,6 @@ namespace UnityEngine
             Transform t = this;
             foreach (string part in n.Split('/'))
             {
-                if (part.Length == 0)
-                {
-                    continue;
-                }
                 t = t.children.FirstOrDefault(c => c.owner.name == part);
                 if (t == null)
                 {
@@ -121,11 +106,6 @@ namespace UnityEngine
             return false;
         }
 
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToList().GetEnumerator();
-        }
-
         public void SetParent(Transform p)
         {
             SetParent(p, true);
@@ -136,11 +116,6 @@ namespace UnityEngine
         {
             if (ReferenceEquals(p, parentValue))
             {
-                return;
-            }
-            if (p != null && p.IsChildOf(this))
-            {
-                Debug.LogError("SetParent: " + p.name + " is " + name + " or below it");
                 return;
             }
             Vector3 worldPosition = position;
@@ -205,33 +180,7 @@ namespace UnityEngine
             if (this is RectTransform to && from is RectTransform rect)
             {
                 to.sizeDelta = rect.sizeDelta;
-                to.pivot = rect.pivot;
             }
-        }
-
-        // AddComponent<RectTransform> on an object with a plain Transform swaps it in place.
-        internal void ReplaceWith(Transform replacement)
-        {
-            replacement.CopyLocal(this);
-            replacement.parentValue = parentValue;
-            if (parentValue != null)
-            {
-                parentValue.children[parentValue.children.IndexOf(this)] = replacement;
-            }
-            replacement.children.AddRange(children);
-            foreach (Transform child in children)
-            {
-                child.parentValue = replacement;
-            }
-            GameObject go = owner;
-            go.components[go.components.IndexOf(this)] = replacement;
-            EngineHost.components[EngineHost.components.IndexOf(this)] = replacement;
-            replacement.owner = go;
-            replacement.serial = serial;
-            replacement.awoken = true;
-            replacement.started = true;
-            go.transformValue = replacement;
-            destroyed = true;
         }
 
         static float Degrees(float angle)
@@ -292,10 +241,12 @@ namespace UnityEngine
     }
 
     // Anchors are taken at the parent's centre: anchoredPosition is the local position's x and y.
+    // The pivot is at the centre.
     public sealed class RectTransform : Transform
     {
+        static readonly Vector2 pivot = new Vector2(0.5f, 0.5f);
+
         public Vector2 sizeDelta;
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {

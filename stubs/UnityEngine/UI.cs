@@ -1,8 +1,7 @@
 // The engine stand-in: the UI parts, which keep state and draw nothing: UnityEvent and
 // UnityEvent<T> (UnityEngine.Events), CanvasGroup, the UnityEngine.UI components (Button, Image,
-// Text, InputField), TMPro's TextMeshPro, and one small type each for UnityEngine.EventSystems
-// and UnityEngine.SceneManagement.
-using System;
+// Text, InputField) on UIBehaviour (UnityEngine.EventSystems), TMPro's TextMeshPro, and an empty
+// SceneManager for the UnityEngine.SceneManagement namespace that a script imports.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -13,28 +12,14 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase
-    {
-    }
-
     // Invoke calls the listeners present when it starts, in the order they were added.
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke()
@@ -46,23 +31,13 @@ namespace UnityEngine.Events
         }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke(T0 arg0)
@@ -80,27 +55,12 @@ namespace UnityEngine.EventSystems
     public abstract class UIBehaviour : MonoBehaviour
     {
     }
-
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name => "Main";
-    }
-
-    // The one scene the scene stand-in builds.
     public static class SceneManager
     {
-        public static Scene GetActiveScene()
-        {
-            return new Scene();
-        }
     }
 }
 
@@ -135,8 +95,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         float fill = 1f;
-
-        public Sprite sprite;
 
         public float fillAmount
         {
@@ -185,7 +143,7 @@ namespace TMPro
 
         public void SetText(string sourceText)
         {
-            text = sourceText ?? "";
+            text = sourceText;
         }
     }
 
