@@ -175,12 +175,19 @@ namespace Tests
             Assert.Contains("effect new", won);
             Assert.Contains("button startBtn", won);
 
-            GameRun video = GameRun.Play("wait 1; click rightArrow; click rightArrow; look; click videoBtn; wait 0.5; look");
-            Assert.Contains("button videoBtn", video.Look(0));
-            string[] unlocked = video.Look(1);
-            Assert.Contains("text carName: Jeep", unlocked);
-            Assert.Contains("text NEW: NEW", unlocked);
-            Assert.Contains("button startBtn", unlocked);
+            GameRun video = GameRun.Play("wait 1; click leftArrow; click videoBtn; wait 1; look; click rightArrow; click rightArrow; look; click videoBtn; wait 1; click videoBtn; wait 1; look");
+            string[] jeep = video.Look(0);
+            Assert.Contains("text carName: Jeep", jeep);
+            Assert.Contains("text NEW: NEW", jeep);
+            Assert.Contains("button startBtn", jeep);
+            string[] bus = video.Look(1);
+            Assert.Contains("text carName: Bus", bus);
+            Assert.Contains("text videoCountText: 1/3", bus);
+            Assert.DoesNotContain("button startBtn", bus);
+            string[] busUnlocked = video.Look(2);
+            Assert.Contains("text carName: Bus", busUnlocked);
+            Assert.Contains("text NEW: NEW", busUnlocked);
+            Assert.Contains("button startBtn", busUnlocked);
         }
 
         [Fact]
