@@ -700,7 +700,7 @@ namespace PriroMex
         public void Relive() {
             // The collider is off during the countdown so the car cannot be hit before play
             // resumes. ReliveIE re-enables it.
-            carTransfrom.GetComponentInChildren<BoxCollider2D>().enabled = false;
+            carTransfrom.GetComponentInChildren<BoxCollider2D>(true).enabled = false;
             carTransfrom.gameObject.SetActive(true);
             Police.instance.ReliveRePos();
             StartCoroutine(ReliveIE());

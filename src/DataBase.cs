@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using Boomlagoon.JSON;
 
@@ -46,13 +47,13 @@ namespace PriroMex
 				xmlDoc.LoadXml (tempAsset.text);
 				// Values are read from the first child node's attributes, so the file must start
 				// with that element and not with a declaration or comment.
-				baseInfo.minRate = float.Parse (xmlDoc.ChildNodes [0].Attributes.GetNamedItem ("minrate").Value);
-				baseInfo.speedRate = float.Parse (xmlDoc.ChildNodes [0].Attributes.GetNamedItem ("speedrate").Value);
+				baseInfo.minRate = float.Parse (xmlDoc.ChildNodes [0].Attributes.GetNamedItem ("minrate").Value, CultureInfo.InvariantCulture);
+				baseInfo.speedRate = float.Parse (xmlDoc.ChildNodes [0].Attributes.GetNamedItem ("speedrate").Value, CultureInfo.InvariantCulture);
 				baseInfo.maxList = new List<float> ();
 				// Comma-separated, kept in order: "1.5,2,3" gives three entries.
 				string[] tempList = xmlDoc.ChildNodes [0].Attributes.GetNamedItem ("maxlist").Value.Split (',');
 				for (int i = 0; i < tempList.Length; i++) {
-					baseInfo.maxList.Add (float.Parse (tempList [i]));
+					baseInfo.maxList.Add (float.Parse (tempList [i], CultureInfo.InvariantCulture));
 				}
 			}
 
@@ -139,7 +140,7 @@ namespace PriroMex
         {
             
             //충분할때 
-            if (carDatas.Length >= _id && carDatas[_id-1].CarId == _id)
+            if (_id > 0 && carDatas.Length >= _id && carDatas[_id-1].CarId == _id)
             {
                 return carDatas[_id-1];
             }//if
@@ -180,13 +181,13 @@ namespace PriroMex
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(temptText);
-            baseInfo.minRate = float.Parse(xmlDoc.ChildNodes[0].Attributes.GetNamedItem("minrate").Value);
-            baseInfo.speedRate = float.Parse(xmlDoc.ChildNodes[0].Attributes.GetNamedItem("speedrate").Value);
+            baseInfo.minRate = float.Parse(xmlDoc.ChildNodes[0].Attributes.GetNamedItem("minrate").Value, CultureInfo.InvariantCulture);
+            baseInfo.speedRate = float.Parse(xmlDoc.ChildNodes[0].Attributes.GetNamedItem("speedrate").Value, CultureInfo.InvariantCulture);
             baseInfo.maxList = new List<float>();
             string[] tempList = xmlDoc.ChildNodes[0].Attributes.GetNamedItem("maxlist").Value.Split(',');
             for (int i = 0; i < tempList.Length; i++)
             {
-                baseInfo.maxList.Add(float.Parse(tempList[i]));
+                baseInfo.maxList.Add(float.Parse(tempList[i], CultureInfo.InvariantCulture));
             }
 
 

@@ -66,6 +66,7 @@ namespace PriroMex
 			if (!visible)
 			{
 				timer.PlayForward();
+				visible = true;
 			}
 		}
 		

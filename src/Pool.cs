@@ -73,16 +73,17 @@ namespace PriroMex
         }
 
         /// <summary>
-        /// Yields at most the front item, not the whole queue.
+        /// Yields every item from front to back.
         /// </summary>
         public IEnumerator<T> GetEnumerator()
         {
             if (front != null)
             {
                 Link link = front;
-                if (link != null)
+                while (link != null)
                 {
                     yield return link.item;
+                    link = link.next;
                 }
             }
         }

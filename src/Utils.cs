@@ -83,9 +83,9 @@ namespace PriroMex {
 				if (i == values1.Length - 1) {
 					values0[i] = values1[i];
 				} else {
-					// Range's upper bound is exclusive, so the swap partner always comes from
-					// positions after i.
-					int index = UnityEngine.Random.Range(i + 1, values1.Length);
+					// Range's upper bound is exclusive, so the swap partner comes from position i
+					// or after it.
+					int index = UnityEngine.Random.Range(i, values1.Length);
 					T temp = values1[index];
 					values1[index] = values1[i];
 					values1[i] = temp;

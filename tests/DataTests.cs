@@ -68,7 +68,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DeserializeFillsFieldsByHeaderNameInTheInvariantCulture()
+        public void CsvBaseInfoAndJsonNumbersUseTheInvariantCulture()
         {
             CultureInfo culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
@@ -82,6 +82,9 @@ namespace Tests
 
                 var cars = MyCsvReader.Deserialize<CarData>(MyCsvReader.ParseCSV("color,CarId,name,unlock,count,item\n43A047,3,Jeep,2,1,car3", ','));
                 Assert.Equal(("43A047", 3, "Jeep", 2, 1, "car3"), (cars[0].color, cars[0].CarId, cars[0].name, cars[0].unlock, cars[0].count, cars[0].item));
+
+                WithDataBase(db => Assert.Equal((0.9f, 1.1f, 0.8f), (db.baseInfo.minRate, db.baseInfo.speedRate, db.baseInfo.maxList[3])));
+                Assert.Equal("1.5", new Boomlagoon.JSON.JsonValue(1.5).ToString());
             }
             finally
             {
@@ -112,6 +115,7 @@ namespace Tests
             {
                 Assert.Equal(("Jeep", "car3"), (db.GetCarDataByID(3).name, db.GetCarDataByID(3).item));
                 Assert.Equal(1, db.GetCarDataByID(99).CarId);
+                Assert.Equal(1, db.GetCarDataByID(0).CarId);
 
                 db.carDatas = new[] { new CarData { CarId = 2 }, new CarData { CarId = 1 }, new CarData { CarId = 5 } };
                 Assert.Same(db.carDatas[1], db.GetCarDataByID(1));

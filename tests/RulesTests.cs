@@ -76,6 +76,7 @@ namespace Tests
             pool.Add(3);
 
             Assert.Equal(1, pool.Peek());
+            Assert.Equal(new[] { 1, 2, 3 }, pool);
             Assert.Equal(new[] { 1, 2, 3 }, new[] { pool.Pop(), pool.Pop(), pool.Pop() });
             Assert.True(pool.IsEmpty());
             Assert.Throws<InvalidOperationException>(() => pool.Pop());

@@ -127,10 +127,10 @@ namespace UnityEngine
         }
 
         // The object itself always; children only while active in the hierarchy, unless asked.
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            Collect(transformValue, false, found, true);
+            Collect(transformValue, includeInactive, found, true);
             return found.Count > 0 ? found[0] : default(T);
         }
 

@@ -161,7 +161,7 @@ namespace Boomlagoon.JSON
                     return Boolean ? "true" : "false";
 
                 case JsonType.Number:
-                    return Number.ToString();
+                    return Number.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                 case JsonType.String:
                     // The text is wrapped in double quotes.
