@@ -121,8 +121,8 @@ namespace PriroMex
             Debug.Log("(ADS) ShowInterstitial");
             // Defaults of 90 seconds and 4 levels, used when GameAnalytics remote config is not
             // ready.
-            long valAdsTime = 90;
-            long valAdsLevel = 4;
+            long valAdsTime = GameConfig.AD_FIRST_SECONDS;
+            long valAdsLevel = GameConfig.AD_FIRST;
             if (GameAnalyticsSDK.GameAnalytics.IsCommandCenterReady())
             {
                 if (isFirst)

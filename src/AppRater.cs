@@ -127,8 +127,8 @@ namespace PriroMex
         {
             if (lastLeveLSuccess)
             {
-                long valRateFrequency = 10;
-                long valFirstLevel = 3;
+                long valRateFrequency = GameConfig.RATE_FREQUENCY;
+                long valFirstLevel = GameConfig.RATE_FIRST;
                 if (GameAnalyticsSDK.GameAnalytics.IsCommandCenterReady())
                 {
                     valRateFrequency = Analytics.GetConfigValuesByKey("rate_frequency");

@@ -117,9 +117,9 @@ namespace PriroMex
             {
                 if (completed)
                 {
-                    int count = Data.LoadInt("Q0FSX1ZJREVPX0NPVU5UX0tFWQ==");
+                    int count = Data.LoadInt(DataBase.CAR_VIDEO_COUNT_KEY);
                     count++;
-                    Data.SaveInt("Q0FSX1ZJREVPX0NPVU5UX0tFWQ==", count);
+                    Data.SaveInt(DataBase.CAR_VIDEO_COUNT_KEY, count);
                     CarData[] cars = DataBase.instance.carDatas;
                     for (int i = 0; i < cars.Length; i++)
                     {
@@ -206,7 +206,7 @@ namespace PriroMex
             }
             else if (data.unlock == 2)
             {
-                int count = Data.LoadInt("Q0FSX1ZJREVPX0NPVU5UX0tFWQ==");
+                int count = Data.LoadInt(DataBase.CAR_VIDEO_COUNT_KEY);
                 carsJSON.Remove(keyOfDic);
                 carsJSON.Add(keyOfDic, count);
             }

@@ -66,8 +66,8 @@ namespace PriroMex
             progressText.SetText("");
             fromSp.gameObject.SetActive(false);
             ToMarker.gameObject.SetActive(false);
-            fromSp.transform.localPosition = new Vector3(-250, 0, 0);
-            ToMarker.transform.localPosition = new Vector3(-250, 0, 0);
+            fromSp.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, 0, 0);
+            ToMarker.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, 0, 0);
             fromSp.transform.localEulerAngles = new Vector3(0, 0, 0);
             ToMarker.transform.localEulerAngles = new Vector3(0, 0, 0);
         }
@@ -112,8 +112,8 @@ namespace PriroMex
             // Reset must run before the markers and car are placed, because it rebuilds roadAreas
             // and progressLength from the current Road.
             Reset();
-            fromSp.transform.localPosition = new Vector3(-250, 0, 0);
-            ToMarker.transform.localPosition = new Vector3(-250, 0, 0);
+            fromSp.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, 0, 0);
+            ToMarker.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, 0, 0);
             fromSp.transform.localEulerAngles = new Vector3(0, 0, 0);
             ToMarker.transform.localEulerAngles = new Vector3(0, 0, 0);
             int selCarID = Controller.GetSelectCar();
@@ -122,7 +122,7 @@ namespace PriroMex
             carModel.transform.SetParent(carTransfrom);
             carModel.transform.localPosition = Vector3.zero;
             carModel.transform.localEulerAngles = Vector3.zero;
-            carModel.transform.localScale = new Vector3(0.66f, 0.66f, 0.66f);
+            carModel.transform.localScale = new Vector3(GameConfig.BASE_CAR_SIZE, GameConfig.BASE_CAR_SIZE, GameConfig.BASE_CAR_SIZE);
             carModel.name = "myCar";
             // The path depends on the instantiated model being renamed "myCar" just above, and on
             // its prefab having a "Smoke" child.
@@ -470,7 +470,7 @@ namespace PriroMex
                 {
                     if (sub < centerHeight)
                     {
-                        go.transform.localPosition = new Vector3(-250, sub, 0);
+                        go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, sub, 0);
                     }
 
                     if (sub >= centerHeight)
@@ -480,15 +480,15 @@ namespace PriroMex
                             // This maps arc distance to an angle from 0 to π. Halfway round the
                             // arc, tt = π/2 puts the car at (0, centerHeight + 250).
                             var tt = (sub - centerHeight) / (TB) * Mathf.PI;
-                            go.transform.localPosition = new Vector3(-250 * Mathf.Cos(tt),
-                                centerHeight + 250 * Mathf.Sin(tt), 0);
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(tt),
+                                centerHeight + GameConfig.ROAD_RADIUS * Mathf.Sin(tt), 0);
                             go.transform.localEulerAngles = new Vector3(0, 0, -tt * 180 / Mathf.PI);
                         }
                         else if (sub >= centerHeight + TB)
                         {
                             if (sub < centerHeight * 3 + TB)
                             {
-                                go.transform.localPosition = new Vector3(250, centerHeight - (sub - centerHeight - TB),
+                                go.transform.localPosition = new Vector3(GameConfig.ROAD_RADIUS, centerHeight - (sub - centerHeight - TB),
                                     0);
                                 go.transform.localEulerAngles = new Vector3(0, 0, 180);
                             }
@@ -499,13 +499,13 @@ namespace PriroMex
                                     // The angle runs from π down to 0, so the car goes from x =
                                     // 250 back to x = -250 along the lower arc.
                                     var y = (1-(sub - 3 * centerHeight - TB) / (TB)) * Mathf.PI;
-                                    go.transform.localPosition = new Vector3(-250 * Mathf.Cos(y),
-                                        -centerHeight - 250 * Mathf.Sin(y), 0);
+                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(y),
+                                        -centerHeight - GameConfig.ROAD_RADIUS * Mathf.Sin(y), 0);
                                     go.transform.localEulerAngles = new Vector3(0, 0, y * 180 / Mathf.PI);
                                 }
                                 else if (sub >= centerHeight * 3 + TB * 2)
                                 {
-                                    go.transform.localPosition = new Vector3(-250, sub - centerHeight * 3 - TB*2 - centerHeight,
+                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, sub - centerHeight * 3 - TB*2 - centerHeight,
                                         0);
                                     go.transform.localEulerAngles = new Vector3(0, 0, 0);
                                 }
@@ -519,7 +519,7 @@ namespace PriroMex
                     // straight first, then takes the bottom arc.
                     if (sub < centerHeight)
                     {
-                        go.transform.localPosition = new Vector3(-250, -sub, 0);
+                        go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, -sub, 0);
                         go.transform.localEulerAngles = new Vector3(0, 0, 0);
                     }
 
@@ -528,15 +528,15 @@ namespace PriroMex
                         if (sub < centerHeight + TB)
                         {
                             var tt = (sub - centerHeight) / (TB) * Mathf.PI;
-                            go.transform.localPosition = new Vector3(-250 * Mathf.Cos(tt),
-                                -centerHeight - 250 * Mathf.Sin(tt), 0);
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(tt),
+                                -centerHeight - GameConfig.ROAD_RADIUS * Mathf.Sin(tt), 0);
                             go.transform.localEulerAngles = new Vector3(0, 0, tt * 180 / Mathf.PI);
                         }
                         else if (sub >= centerHeight + TB)
                         {
                             if (sub < centerHeight * 3 + TB)
                             {
-                                go.transform.localPosition = new Vector3(250, -centerHeight + (sub - centerHeight - TB),
+                                go.transform.localPosition = new Vector3(GameConfig.ROAD_RADIUS, -centerHeight + (sub - centerHeight - TB),
                                     0);
                                 go.transform.localEulerAngles = new Vector3(0, 0, 180);
                             }
@@ -545,13 +545,13 @@ namespace PriroMex
                                 if (sub < centerHeight * 3 + TB * 2)
                                 {
                                     var y = (1-(sub - 3 * centerHeight - TB) / (TB)) * Mathf.PI;
-                                    go.transform.localPosition = new Vector3(-250 * Mathf.Cos(y),
-                                        centerHeight + 250 * Mathf.Sin(y), 0);
+                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(y),
+                                        centerHeight + GameConfig.ROAD_RADIUS * Mathf.Sin(y), 0);
                                     go.transform.localEulerAngles = new Vector3(0, 0, -y * 180 / Mathf.PI);
                                 }
                                 else if (sub >= centerHeight * 3 + TB * 2 && sub > centerHeight * 3 + TB*2)
                                 {
-                                    go.transform.localPosition = new Vector3(-250, centerHeight - (sub - centerHeight * 3 - TB*2),
+                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, centerHeight - (sub - centerHeight * 3 - TB*2),
                                         0);
                                     go.transform.localEulerAngles = new Vector3(0, 0, 0);
                                 }
@@ -569,7 +569,7 @@ namespace PriroMex
                     if (sub < TB)
                     {
                         var tt = sub / (TB) * Mathf.PI;
-                        go.transform.localPosition = new Vector3(-250 * Mathf.Cos(tt), 250 * Mathf.Sin(tt), 0);
+                        go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(tt), GameConfig.ROAD_RADIUS * Mathf.Sin(tt), 0);
                         go.transform.localEulerAngles = new Vector3(0, 0, -tt * 180 / Mathf.PI);
                     }
                     else if (sub >= TB)
@@ -577,14 +577,14 @@ namespace PriroMex
                         if (sub < TB * 2)
                         {
                             var y = (1 - (sub - TB) / (TB)) * Mathf.PI;
-                            go.transform.localPosition = new Vector3(-250 * Mathf.Cos(y), -250 * Mathf.Sin(y), 0);
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(y), -GameConfig.ROAD_RADIUS * Mathf.Sin(y), 0);
                             go.transform.localEulerAngles = new Vector3(0, 0, y * 180 / Mathf.PI);
                         }
                         else if (sub >= TB * 2)
                         {
                             // Distances at or past a full lap clamp to the start point instead of
                             // wrapping around.
-                            go.transform.localPosition = new Vector3(-250, 0, 0);
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, 0, 0);
                             go.transform.localEulerAngles = new Vector3(0, 0, 0);
                         }
                     }
@@ -594,7 +594,7 @@ namespace PriroMex
                     if (sub < TB)
                     {
                         var tt = sub / (TB) * Mathf.PI;
-                        go.transform.localPosition = new Vector3(-250 * Mathf.Cos(tt), -250 * Mathf.Sin(tt), 0);
+                        go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(tt), -GameConfig.ROAD_RADIUS * Mathf.Sin(tt), 0);
                         go.transform.localEulerAngles = new Vector3(0, 0, tt * 180 / Mathf.PI);
                     }
                     else if (sub >= TB)
@@ -602,12 +602,12 @@ namespace PriroMex
                         if (sub < TB * 2)
                         {
                             var y = (1 - (sub - TB) / (TB)) * Mathf.PI;
-                            go.transform.localPosition = new Vector3(-250 * Mathf.Cos(y), 250 * Mathf.Sin(y), 0);
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(y), GameConfig.ROAD_RADIUS * Mathf.Sin(y), 0);
                             go.transform.localEulerAngles = new Vector3(0, 0, -y * 180 / Mathf.PI);
                         }
                         else if (sub >= TB * 2)
                         {
-                            go.transform.localPosition = new Vector3(-250, 0, 0);
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, 0, 0);
                             go.transform.localEulerAngles = new Vector3(0, 0, 0);
                         }
                     }
@@ -648,7 +648,7 @@ namespace PriroMex
 
         private void Reset()
         {
-            gameObject.transform.localPosition = new Vector3(-250, 0, 0);
+            gameObject.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, 0, 0);
             gameObject.transform.localEulerAngles = new Vector3(0, 0, 0);
             direction = MoveDirection.CW;
             roadAreas.Clear();

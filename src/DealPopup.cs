@@ -52,8 +52,8 @@ namespace PriroMex
 				oldPrice.text = Premium.GetPrice();
 				newPrice.text = string.Format(Translator.Translate(newPrice.text), Premium.GetPriceDeal());
                 // Defaults used when the remote config is not ready.
-                long first_display = 6;
-                long frequency = 10;
+                long first_display = GameConfig.DEAL_FIRST;
+                long frequency = GameConfig.DEAL_FREQUENCY;
 
                 if (GameAnalytics.IsCommandCenterReady())
                 {

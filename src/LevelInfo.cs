@@ -29,7 +29,7 @@ namespace PriroMex
             min_base = temp.min_base;
             ori_speed = temp.speed;
             // With center_num 2 and speed 1: (2*120 + 1570.7964) * 1 = 1810.7964.
-            speed = (temp.center_num * 60 * 2 + 1570.7964f) * temp.speed;
+            speed = (temp.center_num * GameConfig.CENTER_CELL_HEIGHT * 2 + 1570.7964f) * temp.speed;
             // Sub-levels are counted from 1.
             cur_sub_level = 1;
         }

@@ -51,7 +51,7 @@ namespace PriroMex
         {
             // The streak of consecutive wins is restored from saved data under the same key that
             // OnLevelEnded writes, so the rainbow look survives a restart.
-            continueWinCount = Data.LoadInt("V0lOX0dBTUVfQ09VTlQ=", 0);
+            continueWinCount = Data.LoadInt(DataBase.WIN_GAME_COUNT, 0);
             // Four fish1 loops and two fish2 loops run independently. Up to four fish1 and two
             // fish2 can be on screen at once, each at its own random timing.
             StartCoroutine(Gen1());
@@ -197,9 +197,9 @@ namespace PriroMex
             bottom.localPosition = new Vector3(0, -addHeight * hLevel, 0);
             fbottom.localPosition = new Vector3(0, -addHeight * hLevel, 0);
             Vector2 vv = fcenter.GetComponent<SpriteRenderer>().size;
-            fcenter.GetComponent<SpriteRenderer>().size = new Vector2(vv.x, 60 * (hLevel + 1));
+            fcenter.GetComponent<SpriteRenderer>().size = new Vector2(vv.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel + 1));
             Vector2 bb = center.GetComponent<SpriteRenderer>().size;
-            center.GetComponent<SpriteRenderer>().size = new Vector2(bb.x, 60 * (hLevel));
+            center.GetComponent<SpriteRenderer>().size = new Vector2(bb.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
 
             Transform mTop1 = tempFill.Find("top");
             Transform mLeft1 = tempFill.Find("left");
@@ -223,10 +223,10 @@ namespace PriroMex
             // hidden.
             if (hLevel > 0)
             {
-                tmRight.GetComponent<SpriteRenderer>().size = new Vector2(84, 60 * (hLevel));
-                tmLeft.GetComponent<SpriteRenderer>().size = new Vector2(84, 60 * (hLevel));
-                mRight1.GetComponent<SpriteRenderer>().size = new Vector2(84, 60 * (hLevel));
-                mLeft1.GetComponent<SpriteRenderer>().size = new Vector2(84, 60 * (hLevel));
+                tmRight.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+                tmLeft.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+                mRight1.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+                mLeft1.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
 
                 // Two or more wins in a row switches to the "R" (rainbow) variants. Exactly one of
                 // each pair is left active.
@@ -305,19 +305,19 @@ namespace PriroMex
             bottom.localPosition = new Vector3(0, -addHeight * hLevel, 0);
             fbottom.localPosition = new Vector3(0, -addHeight * hLevel, 0);
             Vector2 vv = fcenter.GetComponent<SpriteRenderer>().size;
-            fcenter.GetComponent<SpriteRenderer>().size = new Vector2(vv.x, 60 * (hLevel + 1));
+            fcenter.GetComponent<SpriteRenderer>().size = new Vector2(vv.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel + 1));
             Vector2 bb = center.GetComponent<SpriteRenderer>().size;
-            center.GetComponent<SpriteRenderer>().size = new Vector2(bb.x, 60 * (hLevel));
+            center.GetComponent<SpriteRenderer>().size = new Vector2(bb.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
 
             // centerHeight is half the center span. For hLevel = 3 it is 90, so the side bars are
             // 180 tall, matching the 60 * 3 back center.
             centerHeight = hLevel * addHeight;
 
-            Left.anchoredPosition = new Vector2(-250, 0);
-            Left.sizeDelta = new Vector2(84, centerHeight * 2);
+            Left.anchoredPosition = new Vector2(-GameConfig.ROAD_RADIUS, 0);
+            Left.sizeDelta = new Vector2(GameConfig.ROAD_WIDTH, centerHeight * 2);
 
-            Right.anchoredPosition = new Vector2(250, 0);
-            Right.sizeDelta = new Vector2(84, centerHeight * 2);
+            Right.anchoredPosition = new Vector2(GameConfig.ROAD_RADIUS, 0);
+            Right.sizeDelta = new Vector2(GameConfig.ROAD_WIDTH, centerHeight * 2);
 
             topLeftImage.anchoredPosition = new Vector2(0, centerHeight);
             topRightImage.anchoredPosition = new Vector2(0, centerHeight);
@@ -348,10 +348,10 @@ namespace PriroMex
             RB.offsetMin = new Vector2(0, centerHeight);
             RB.offsetMax = new Vector2(0, -centerHeight);
 
-            leftTopImage.sizeDelta = new Vector2(84, centerHeight * 2);
-            leftBottomImage.sizeDelta = new Vector2(84, centerHeight * 2);
-            rightTopImage.sizeDelta = new Vector2(84, centerHeight * 2);
-            rightBottomImage.sizeDelta = new Vector2(84, centerHeight * 2);
+            leftTopImage.sizeDelta = new Vector2(GameConfig.ROAD_WIDTH, centerHeight * 2);
+            leftBottomImage.sizeDelta = new Vector2(GameConfig.ROAD_WIDTH, centerHeight * 2);
+            rightTopImage.sizeDelta = new Vector2(GameConfig.ROAD_WIDTH, centerHeight * 2);
+            rightBottomImage.sizeDelta = new Vector2(GameConfig.ROAD_WIDTH, centerHeight * 2);
         }
 
         /// <summary>
@@ -551,12 +551,12 @@ namespace PriroMex
             if (bl)
             {
                 continueWinCount++;
-                Data.SaveInt("V0lOX0dBTUVfQ09VTlQ=", continueWinCount);
+                Data.SaveInt(DataBase.WIN_GAME_COUNT, continueWinCount);
             }
             else
             {
                 continueWinCount = 0;
-                Data.SaveInt("V0lOX0dBTUVfQ09VTlQ=", 0);
+                Data.SaveInt(DataBase.WIN_GAME_COUNT, 0);
             }
         }
 
