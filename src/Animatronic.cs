@@ -11,41 +11,41 @@ namespace PriroMex
     public sealed class Animatronic : Essential<Animatronic>
     {
  
-        static readonly HashSet<Tween> cacheRealquantity = new HashSet<Tween>();
-        static readonly HashSet<Tween> cacheRealSub = new HashSet<Tween>();
+        static readonly HashSet<Tween> forwardTweens = new HashSet<Tween>();
+        static readonly HashSet<Tween> backwardTweens = new HashSet<Tween>();
  
-        static readonly HashSet<Tween> cacheChoosed = new HashSet<Tween>();
-        static readonly HashSet<Tween> cacheRemove = new HashSet<Tween>();
+        static readonly HashSet<Tween> finishedForward = new HashSet<Tween>();
+        static readonly HashSet<Tween> finishedBackward = new HashSet<Tween>();
          
  
         /// <summary>
         /// Adding a tween to the forward set removes it from the backward set, so it is never
         /// stepped both ways. The first entry re-enables the driver.
         /// </summary>
-        static void Register(Tween animation)
+        static void RegisterForward(Tween animation)
         {
-            if (!cacheRealquantity.Contains(animation))
+            if (!forwardTweens.Contains(animation))
             {
-                if (cacheRealSub.Contains(animation))
-                    cacheRealSub.Remove(animation);
+                if (backwardTweens.Contains(animation))
+                    backwardTweens.Remove(animation);
  
-                cacheRealquantity.Add(animation);
+                forwardTweens.Add(animation);
  
-                if (cacheRealquantity.Count == 1)
+                if (forwardTweens.Count == 1)
                     Singleton<Animatronic>.instance.enabled = true;
             }
         }
  
-        static void SubUnregister(Tween animation)
+        static void RegisterBackward(Tween animation)
         {
-            if (!cacheRealSub.Contains(animation))
+            if (!backwardTweens.Contains(animation))
             {
-                if (cacheRealquantity.Contains(animation))
-                    cacheRealquantity.Remove(animation);
+                if (forwardTweens.Contains(animation))
+                    forwardTweens.Remove(animation);
  
-                cacheRealSub.Add(animation);
+                backwardTweens.Add(animation);
  
-                if (cacheRealSub.Count == 1)
+                if (backwardTweens.Count == 1)
                     Singleton<Animatronic>.instance.enabled = true;
             }
         }
@@ -55,12 +55,12 @@ namespace PriroMex
         /// </summary>
         public static void Unregister(Tween animation)
         {
-            if (cacheRealquantity.Contains(animation))
-                cacheRealquantity.Remove(animation);
-            else if (cacheRealSub.Contains(animation))
-                cacheRealSub.Remove(animation);
+            if (forwardTweens.Contains(animation))
+                forwardTweens.Remove(animation);
+            else if (backwardTweens.Contains(animation))
+                backwardTweens.Remove(animation);
  
-            if (cacheRealquantity.Count == 0 && cacheRealSub.Count == 0)
+            if (forwardTweens.Count == 0 && backwardTweens.Count == 0)
                 Singleton<Animatronic>.instance.enabled = false;
         }
  
@@ -69,43 +69,43 @@ namespace PriroMex
         {
             // Finished tweens are collected and removed after the loop, because a HashSet cannot
             // change while it is enumerated.
-            foreach(Tween animation in cacheRealquantity)
+            foreach(Tween animation in forwardTweens)
             {
                 if (animation.NextPositiveValue())
-                    cacheChoosed.Add(animation);
+                    finishedForward.Add(animation);
             }
  
-            if (cacheChoosed.Count > 0)
+            if (finishedForward.Count > 0)
             {
-                foreach(Tween animation in cacheChoosed)
+                foreach(Tween animation in finishedForward)
                 {
-                    cacheRealquantity.Remove(animation);
+                    forwardTweens.Remove(animation);
                 }
-                cacheChoosed.Clear();
+                finishedForward.Clear();
  
                 // Returns early only when nothing is left to step in either direction.
-                if (cacheRealquantity.Count == 0 && cacheRealSub.Count == 0)
+                if (forwardTweens.Count == 0 && backwardTweens.Count == 0)
                 {
                     enabled = false;
                     return;
                 }
             }
             
-            foreach (Tween animation in cacheRealSub)
+            foreach (Tween animation in backwardTweens)
             {
                 if (animation.NextNegativeValue())
-                    cacheRemove.Add(animation);
+                    finishedBackward.Add(animation);
             }
  
-            if (cacheRemove.Count > 0)
+            if (finishedBackward.Count > 0)
             {
-                foreach (Tween animation in cacheRemove)
+                foreach (Tween animation in finishedBackward)
                 {
-                    cacheRealSub.Remove(animation);
+                    backwardTweens.Remove(animation);
                 }
-                cacheRemove.Clear();
+                finishedBackward.Clear();
  
-                if (cacheRealquantity.Count == 0 && cacheRealSub.Count == 0)
+                if (forwardTweens.Count == 0 && backwardTweens.Count == 0)
                     enabled = false;
             }
         }
@@ -132,7 +132,7 @@ namespace PriroMex
             /// When set, reaching an end wraps t to the other end, so the tween loops and never
             /// reports completion until Stop.
             /// </summary>
-            bool doTriger;
+            bool loop;
  
             public Tween(float speed, EasingType mode, Action<float> action)
             {
@@ -152,24 +152,24 @@ namespace PriroMex
                     t += (1 - t) * speed * Time.deltaTime;
                     if (t > 0.999f)
                     {
-                        if (doTriger)
+                        if (loop)
                             t = 0;
                         else t = 1;
                     }
  
-                    Clamp();
+                    Apply();
                 }
                 else
                 {
                     t += speed * Time.deltaTime;
                     if (t >= 1)
                     {
-                        if (doTriger)
+                        if (loop)
                             t = 0;
                         else t = 1;
                     }
  
-                    Clamp();
+                    Apply();
                 }
                 return t == 1;
             }
@@ -182,29 +182,29 @@ namespace PriroMex
                     t -= t * speed * Time.deltaTime;
                     if (t < 0.001f)
                     {
-                        if (doTriger)
+                        if (loop)
                             t = 1;
                         else t = 0;
                     }
  
-                    Clamp();
+                    Apply();
                 }
                 else
                 {
                     t -= speed * Time.deltaTime;
                     if (t <= 0)
                     {
-                        if (doTriger)
+                        if (loop)
                             t = 1;
                         else t = 0;
                     }
  
-                    Clamp();
+                    Apply();
                 }
                 return t == 0;
             }
  
-            void Clamp()
+            void Apply()
             {
                 // An exception from the callback is swallowed and does not escape into the
                 // driver's Update.
@@ -223,27 +223,27 @@ namespace PriroMex
                 }
             }
  
-            public void PlayForward(bool doTriger = false)
+            public void PlayForward(bool loop = false)
             {
-                this.doTriger = doTriger;
+                this.loop = loop;
                 // Restarts from 0 and applies the start value at once, before the first Update
                 // step.
                 t = 0;
-                Register(this);
-                Clamp();
+                RegisterForward(this);
+                Apply();
             }
  
-            public void PlayBackward(bool doTriger = false)
+            public void PlayBackward(bool loop = false)
             {
-                this.doTriger = doTriger;
+                this.loop = loop;
                 t = 1;
-                SubUnregister(this);
-                Clamp();
+                RegisterBackward(this);
+                Apply();
             }
  
             public void Stop()
             {
-                doTriger = false;
+                loop = false;
                 Unregister(this);
             }
  
