@@ -20,7 +20,7 @@ namespace PriroMex
         private int rewardedVideoResult;
         private bool actionPass;
 
-        private int rewardedVideoResultRewordState;
+        private int rewardedVideoState;
         private bool rewarded;
         private Action onCloseInterstitial;
         private Action<bool> onRewardSuccess;
@@ -45,7 +45,7 @@ namespace PriroMex
 
         void Start()
         {
-            LoadNeuron();
+            LoadRewardedVideo();
         }
 
         private void OnApplicationPause(bool pause)
@@ -59,10 +59,10 @@ namespace PriroMex
         void OnAgeConsentChanged(bool newVal)
         {
             if (newVal)
-                LoadNeuron();
+                LoadRewardedVideo();
         }
 
-        void LoadNeuron()
+        void LoadRewardedVideo()
         {
             // Set before the native load call, whatever that call's outcome.
             inited = true;
@@ -233,7 +233,7 @@ namespace PriroMex
 
                 // Reward state 0 is idle, 2 is closed and awaiting a decision, 1 is closed without
                 // a reward and waiting up to 1 s.
-                rewardedVideoResultRewordState = 0;
+                rewardedVideoState = 0;
                 rewarded = false;
                 this.onRewardSuccess = onReward;
                 Neuron.CallJavaFunc("showRewardVideo");
@@ -251,7 +251,7 @@ namespace PriroMex
         {
             lastAdLeave = Time.time;
             lastAdLeaveLevelKey = currentLevelKey;
-            rewardedVideoResultRewordState = 2;
+            rewardedVideoState = 2;
         }
 
         public void RewardedVideoShowShowSucceededEvent()
@@ -331,7 +331,7 @@ namespace PriroMex
 
             // Close and reward events can arrive in either order. A close with a reward reports
             // success. A close without one waits 1 s for a late reward before reporting failure.
-            if (rewardedVideoResultRewordState == 2)
+            if (rewardedVideoState == 2)
             {
                 if (rewarded)
                 {
@@ -343,19 +343,19 @@ namespace PriroMex
 
                     this.onRewardFailed = null;
                     rewarded = false;
-                    rewardedVideoResultRewordState = 0;
+                    rewardedVideoState = 0;
                 }
                 else
                 {
-                    rewardedVideoResultRewordState = 1;
+                    rewardedVideoState = 1;
                     Invoke("DidNotCompleteRewardedVideo", 1);
                 }
 
             }
-            else if (rewarded && rewardedVideoResultRewordState == 1)
+            else if (rewarded && rewardedVideoState == 1)
             {
                 rewarded = false;
-                rewardedVideoResultRewordState = 0;
+                rewardedVideoState = 0;
                 CancelInvoke("DidNotCompleteRewardedVideo");
                 if (onRewardSuccess != null)
                 {

@@ -12,7 +12,7 @@ namespace PriroMex
         const string PREF_LAUNCH_COUNT = "R0FNRV9DT1VOVF9LRVk=";
         static int launchCount;
         public Sdkbox.Review review;
-        static bool lastLeveLSuccess;
+        static bool lastLevelSuccess;
         protected override void Awake()
         {
             base.Awake();
@@ -89,7 +89,7 @@ namespace PriroMex
 
         protected override void OnLevelEnded(bool success)
         {
-            lastLeveLSuccess = success;
+            lastLevelSuccess = success;
 
             // Incremented for every ended level, won or lost, and saved at once so it survives a
             // restart.
@@ -125,7 +125,7 @@ namespace PriroMex
         /// </summary>
         public bool willShow()
         {
-            if (lastLeveLSuccess)
+            if (lastLevelSuccess)
             {
                 long valRateFrequency = GameConfig.RATE_FREQUENCY;
                 long valFirstLevel = GameConfig.RATE_FIRST;

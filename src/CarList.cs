@@ -196,27 +196,27 @@ namespace PriroMex
 
             // The stored level is the one being played, so completed levels are level - 1.
             int level = (int)userInfoJSON.GetNumber("level");
-            string keyOfDic = data.CarId.ToString();
+            string carKey = data.CarId.ToString();
             // unlock 1 means level-gated, 2 means video-gated, 0 means always available; the
             // progress entry is rewritten on every refresh.
             if (data.unlock == 1)
             {
-                carsJSON.Remove(keyOfDic);
-                carsJSON.Add(keyOfDic, level - 1);
+                carsJSON.Remove(carKey);
+                carsJSON.Add(carKey, level - 1);
             }
             else if (data.unlock == 2)
             {
                 int count = Data.LoadInt(DataBase.CAR_VIDEO_COUNT_KEY);
-                carsJSON.Remove(keyOfDic);
-                carsJSON.Add(keyOfDic, count);
+                carsJSON.Remove(carKey);
+                carsJSON.Add(carKey, count);
             }
 
-            int int_VALUE = (int)carsJSON.GetNumber(keyOfDic);
+            int progress = (int)carsJSON.GetNumber(carKey);
 
             // Unlocked once progress reaches the required count, e.g. count 3 with progress 3
             // shows Start.
             if (data.unlock == 0
-                || data.count <= int_VALUE)
+                || data.count <= progress)
             {
                 videoBtn.gameObject.SetActive(false);
                 levelBtn.gameObject.SetActive(false);
@@ -238,17 +238,17 @@ namespace PriroMex
                     // Video button stays visible but greyed out when no rewarded video is loaded.
                     if (Ads.instance.HasRewardedVideo() == false)
                     {
-                        videoBtn.GetComponent<Button>().interactable = false;
+                        videoBtn.interactable = false;
                         videoBtn.GetComponent<CanvasGroup>().alpha = 0.6f;
                     }
                     else
                     {
-                        videoBtn.GetComponent<Button>().interactable = true;
+                        videoBtn.interactable = true;
                         videoBtn.GetComponent<CanvasGroup>().alpha = 1.0f;
                     }
                     videoBtn.gameObject.SetActive(true);
                     levelBtn.gameObject.SetActive(false);
-                    videoCountText.text = int_VALUE + "/" + data.count;
+                    videoCountText.text = progress + "/" + data.count;
                 }
             }
 

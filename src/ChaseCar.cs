@@ -171,10 +171,10 @@ namespace PriroMex
 
             // A countdown scale tween may still be running. Removing it stops it from overriding
             // the scale set on the next line.
-            var iTween = progressText.gameObject.GetComponent<iTween>();
-            if (iTween != null)
+            var tween = progressText.gameObject.GetComponent<iTween>();
+            if (tween != null)
             {
-                Object.DestroyImmediate(iTween);
+                Object.DestroyImmediate(tween);
             }
             progressText.transform.localScale = Vector3.one;
             cw = 0;
@@ -286,7 +286,7 @@ namespace PriroMex
                 Destroy(toCor);
                 Destroy(fromCor);
 
-                Road.instance.RefeshRoadArea(roadAreas);
+                Road.instance.RefreshRoadArea(roadAreas);
             }
         }
 
@@ -300,7 +300,7 @@ namespace PriroMex
             var centerHeight = Road.instance.centerHeight;
             // 785.3982 = 250·π, the length of one half-circle of radius 250. That radius matches
             // the ±250 x-coordinates used for the straights.
-            var TB = 785.3982f;
+            var arcLength = 785.3982f;
             if (centerHeight > 0)
             {
                 if (cw < centerHeight && ccw < centerHeight)//此时车子是在左侧区域内
@@ -326,40 +326,40 @@ namespace PriroMex
                     if (ccw < centerHeight) {
                         roadAreas[RoadArea.LEFT].TopBottomOffset = -ccw;
                     }
-                    if (cw < centerHeight + TB)
+                    if (cw < centerHeight + arcLength)
                     {
                         // This is the fraction of the top arc covered clockwise. For example, with
                         // centerHeight 200 and cw = 592.7, the fraction is 392.7 / 785.4 = 0.5.
-                        roadAreas[RoadArea.TOP].from = (cw - centerHeight) / (TB);
+                        roadAreas[RoadArea.TOP].from = (cw - centerHeight) / (arcLength);
                     }
-                    else if (cw >= centerHeight + TB)
+                    else if (cw >= centerHeight + arcLength)
                     {
                         roadAreas[RoadArea.TOP].from = 1;
                         roadAreas[RoadArea.TOP].to = 1;
                         //缺矩形area
-                        if (cw < centerHeight * 3 + TB)
+                        if (cw < centerHeight * 3 + arcLength)
                         {
                             roadAreas[RoadArea.RIGHT].TopTopOffset = centerHeight;
-                            roadAreas[RoadArea.RIGHT].TopBottomOffset = centerHeight - (cw - centerHeight - TB);
+                            roadAreas[RoadArea.RIGHT].TopBottomOffset = centerHeight - (cw - centerHeight - arcLength);
                         }
-                        else if (cw >= centerHeight * 3 + TB)
+                        else if (cw >= centerHeight * 3 + arcLength)
                         {
                             roadAreas[RoadArea.RIGHT].TopTopOffset = centerHeight;
                             roadAreas[RoadArea.RIGHT].TopBottomOffset = -centerHeight;
                             roadAreas[RoadArea.RIGHT].BottomBottomOffset = -centerHeight;
                             roadAreas[RoadArea.RIGHT].BottomTopOffset = -centerHeight;
-                            if (cw < centerHeight * 3 + TB * 2)
+                            if (cw < centerHeight * 3 + arcLength * 2)
                             {
-                                roadAreas[RoadArea.BOTTOM].to = 1-(cw - centerHeight * 3 - TB) / (TB);
+                                roadAreas[RoadArea.BOTTOM].to = 1-(cw - centerHeight * 3 - arcLength) / (arcLength);
                             }
-                            else if(cw >= centerHeight * 3 + TB * 2){
+                            else if(cw >= centerHeight * 3 + arcLength * 2){
                                 roadAreas[RoadArea.BOTTOM].from = 0;
                                 roadAreas[RoadArea.BOTTOM].to = 0;
                                 //左边的矩形的切割
-                                if (cw > centerHeight * 3 + TB * 2)
+                                if (cw > centerHeight * 3 + arcLength * 2)
                                 {
                                     roadAreas[RoadArea.LEFT].BottomBottomOffset = -centerHeight;
-                                    roadAreas[RoadArea.LEFT].BottomTopOffset = cw - centerHeight * 3 - TB * 2 - centerHeight;
+                                    roadAreas[RoadArea.LEFT].BottomTopOffset = cw - centerHeight * 3 - arcLength * 2 - centerHeight;
                                 }
                             }
                         }
@@ -370,38 +370,38 @@ namespace PriroMex
                 {
                     roadAreas[RoadArea.LEFT].BottomTopOffset = 0;
                     roadAreas[RoadArea.LEFT].BottomBottomOffset = -centerHeight;
-                    if (ccw < centerHeight + TB)
+                    if (ccw < centerHeight + arcLength)
                     {
-                        roadAreas[RoadArea.BOTTOM].from = (ccw - centerHeight)/(TB);
+                        roadAreas[RoadArea.BOTTOM].from = (ccw - centerHeight)/(arcLength);
                     }
-                    else if (ccw >= centerHeight + TB)
+                    else if (ccw >= centerHeight + arcLength)
                     {
                         roadAreas[RoadArea.BOTTOM].from = 1;
                         roadAreas[RoadArea.BOTTOM].to = 1;
                         //缺矩形area
-                        if (ccw < centerHeight * 3 + TB)
+                        if (ccw < centerHeight * 3 + arcLength)
                         {
                             roadAreas[RoadArea.RIGHT].BottomBottomOffset = -centerHeight;
-                            roadAreas[RoadArea.RIGHT].BottomTopOffset = -centerHeight + (ccw - centerHeight - TB);
+                            roadAreas[RoadArea.RIGHT].BottomTopOffset = -centerHeight + (ccw - centerHeight - arcLength);
                         }
-                        else if (ccw >= centerHeight * 3 + TB)
+                        else if (ccw >= centerHeight * 3 + arcLength)
                         {
                             roadAreas[RoadArea.RIGHT].TopTopOffset = centerHeight;
                             roadAreas[RoadArea.RIGHT].TopBottomOffset = centerHeight;
                             roadAreas[RoadArea.RIGHT].BottomBottomOffset = -centerHeight;
                             roadAreas[RoadArea.RIGHT].BottomTopOffset = centerHeight;
-                            if (ccw < centerHeight * 3 + TB * 2)
+                            if (ccw < centerHeight * 3 + arcLength * 2)
                             {
-                                roadAreas[RoadArea.TOP].to = 1-(ccw - centerHeight * 3 - TB) / (TB);
+                                roadAreas[RoadArea.TOP].to = 1-(ccw - centerHeight * 3 - arcLength) / (arcLength);
                             }
-                            else if(ccw >= centerHeight * 3 + TB * 2){
+                            else if(ccw >= centerHeight * 3 + arcLength * 2){
                                 roadAreas[RoadArea.TOP].from = 0;
                                 roadAreas[RoadArea.TOP].to = 0;
                                 //左边的矩形的切割
-                                if (ccw > centerHeight * 3 + TB * 2)
+                                if (ccw > centerHeight * 3 + arcLength * 2)
                                 {
                                     roadAreas[RoadArea.LEFT].TopTopOffset = centerHeight;
-                                    roadAreas[RoadArea.LEFT].TopBottomOffset = centerHeight - (ccw - centerHeight * 3 - TB * 2);
+                                    roadAreas[RoadArea.LEFT].TopBottomOffset = centerHeight - (ccw - centerHeight * 3 - arcLength * 2);
                                 }
                             }
                         }
@@ -410,38 +410,38 @@ namespace PriroMex
             }
             else
             {
-                if (cw < TB)
+                if (cw < arcLength)
                 {
-                    roadAreas[RoadArea.TOP].from = cw/(TB);
+                    roadAreas[RoadArea.TOP].from = cw/(arcLength);
                 }
-                else if (cw >= TB)
+                else if (cw >= arcLength)
                 {
                     roadAreas[RoadArea.TOP].from = 1;
                     roadAreas[RoadArea.TOP].to = 1;
-                    if (cw < TB * 2)
+                    if (cw < arcLength * 2)
                     {
-                        roadAreas[RoadArea.BOTTOM].to = 1 - (cw - TB) / (TB);
+                        roadAreas[RoadArea.BOTTOM].to = 1 - (cw - arcLength) / (arcLength);
                     }
-                    else if (cw >= TB * 2)
+                    else if (cw >= arcLength * 2)
                     {
                         roadAreas[RoadArea.BOTTOM].from = 0;
                         roadAreas[RoadArea.BOTTOM].to = 0;
                     }
                 }
 
-                if (ccw < TB)
+                if (ccw < arcLength)
                 {
-                    roadAreas[RoadArea.BOTTOM].from = ccw / (TB);
+                    roadAreas[RoadArea.BOTTOM].from = ccw / (arcLength);
                 }
-                else if (ccw >= TB)
+                else if (ccw >= arcLength)
                 {
                     roadAreas[RoadArea.BOTTOM].from = 1;
                     roadAreas[RoadArea.BOTTOM].to = 1;
-                    if (ccw < TB * 2)
+                    if (ccw < arcLength * 2)
                     {
-                        roadAreas[RoadArea.TOP].to = 1 - (ccw - TB) / (TB);
+                        roadAreas[RoadArea.TOP].to = 1 - (ccw - arcLength) / (arcLength);
                     }
-                    else if (ccw >= TB * 2)
+                    else if (ccw >= arcLength * 2)
                     {
                         roadAreas[RoadArea.TOP].from = 0;
                         roadAreas[RoadArea.TOP].to = 0;
@@ -459,13 +459,13 @@ namespace PriroMex
             // Branches that set no rotation leave it at the default of zero.
             var go = new GameObject();
             var centerHeight = Road.instance.centerHeight;
-            var TB = 785.3982f;
+            var arcLength = 785.3982f;
             if (centerHeight > 0)
             {
                 // Clockwise order from (-250, 0) runs as follows. Go up the left straight to y =
                 // centerHeight. Take the top half-circle centred at (0, centerHeight). Go down the
                 // right straight to -centerHeight. Take the bottom half-circle. Finally go up the
-                // left straight back to the start. The full lap is 4·centerHeight + 2·TB.
+                // left straight back to the start. The full lap is 4·centerHeight + 2·arcLength.
                 if (direction == MoveDirection.CW)
                 {
                     if (sub < centerHeight)
@@ -475,37 +475,37 @@ namespace PriroMex
 
                     if (sub >= centerHeight)
                     {
-                        if (sub < centerHeight + TB)
+                        if (sub < centerHeight + arcLength)
                         {
                             // This maps arc distance to an angle from 0 to π. Halfway round the
-                            // arc, tt = π/2 puts the car at (0, centerHeight + 250).
-                            var tt = (sub - centerHeight) / (TB) * Mathf.PI;
-                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(tt),
-                                centerHeight + GameConfig.ROAD_RADIUS * Mathf.Sin(tt), 0);
-                            go.transform.localEulerAngles = new Vector3(0, 0, -tt * 180 / Mathf.PI);
+                            // arc, angle = π/2 puts the car at (0, centerHeight + 250).
+                            var angle = (sub - centerHeight) / (arcLength) * Mathf.PI;
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(angle),
+                                centerHeight + GameConfig.ROAD_RADIUS * Mathf.Sin(angle), 0);
+                            go.transform.localEulerAngles = new Vector3(0, 0, -angle * 180 / Mathf.PI);
                         }
-                        else if (sub >= centerHeight + TB)
+                        else if (sub >= centerHeight + arcLength)
                         {
-                            if (sub < centerHeight * 3 + TB)
+                            if (sub < centerHeight * 3 + arcLength)
                             {
-                                go.transform.localPosition = new Vector3(GameConfig.ROAD_RADIUS, centerHeight - (sub - centerHeight - TB),
+                                go.transform.localPosition = new Vector3(GameConfig.ROAD_RADIUS, centerHeight - (sub - centerHeight - arcLength),
                                     0);
                                 go.transform.localEulerAngles = new Vector3(0, 0, 180);
                             }
-                            else if (sub >= centerHeight * 3 + TB)
+                            else if (sub >= centerHeight * 3 + arcLength)
                             {
-                                if (sub < centerHeight * 3 + TB * 2)
+                                if (sub < centerHeight * 3 + arcLength * 2)
                                 {
                                     // The angle runs from π down to 0, so the car goes from x =
                                     // 250 back to x = -250 along the lower arc.
-                                    var y = (1-(sub - 3 * centerHeight - TB) / (TB)) * Mathf.PI;
-                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(y),
-                                        -centerHeight - GameConfig.ROAD_RADIUS * Mathf.Sin(y), 0);
-                                    go.transform.localEulerAngles = new Vector3(0, 0, y * 180 / Mathf.PI);
+                                    var angle = (1-(sub - 3 * centerHeight - arcLength) / (arcLength)) * Mathf.PI;
+                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(angle),
+                                        -centerHeight - GameConfig.ROAD_RADIUS * Mathf.Sin(angle), 0);
+                                    go.transform.localEulerAngles = new Vector3(0, 0, angle * 180 / Mathf.PI);
                                 }
-                                else if (sub >= centerHeight * 3 + TB * 2)
+                                else if (sub >= centerHeight * 3 + arcLength * 2)
                                 {
-                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, sub - centerHeight * 3 - TB*2 - centerHeight,
+                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, sub - centerHeight * 3 - arcLength*2 - centerHeight,
                                         0);
                                     go.transform.localEulerAngles = new Vector3(0, 0, 0);
                                 }
@@ -525,33 +525,33 @@ namespace PriroMex
 
                     if (sub >= centerHeight)
                     {
-                        if (sub < centerHeight + TB)
+                        if (sub < centerHeight + arcLength)
                         {
-                            var tt = (sub - centerHeight) / (TB) * Mathf.PI;
-                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(tt),
-                                -centerHeight - GameConfig.ROAD_RADIUS * Mathf.Sin(tt), 0);
-                            go.transform.localEulerAngles = new Vector3(0, 0, tt * 180 / Mathf.PI);
+                            var angle = (sub - centerHeight) / (arcLength) * Mathf.PI;
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(angle),
+                                -centerHeight - GameConfig.ROAD_RADIUS * Mathf.Sin(angle), 0);
+                            go.transform.localEulerAngles = new Vector3(0, 0, angle * 180 / Mathf.PI);
                         }
-                        else if (sub >= centerHeight + TB)
+                        else if (sub >= centerHeight + arcLength)
                         {
-                            if (sub < centerHeight * 3 + TB)
+                            if (sub < centerHeight * 3 + arcLength)
                             {
-                                go.transform.localPosition = new Vector3(GameConfig.ROAD_RADIUS, -centerHeight + (sub - centerHeight - TB),
+                                go.transform.localPosition = new Vector3(GameConfig.ROAD_RADIUS, -centerHeight + (sub - centerHeight - arcLength),
                                     0);
                                 go.transform.localEulerAngles = new Vector3(0, 0, 180);
                             }
-                            else if (sub >= centerHeight * 3 + TB)
+                            else if (sub >= centerHeight * 3 + arcLength)
                             {
-                                if (sub < centerHeight * 3 + TB * 2)
+                                if (sub < centerHeight * 3 + arcLength * 2)
                                 {
-                                    var y = (1-(sub - 3 * centerHeight - TB) / (TB)) * Mathf.PI;
-                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(y),
-                                        centerHeight + GameConfig.ROAD_RADIUS * Mathf.Sin(y), 0);
-                                    go.transform.localEulerAngles = new Vector3(0, 0, -y * 180 / Mathf.PI);
+                                    var angle = (1-(sub - 3 * centerHeight - arcLength) / (arcLength)) * Mathf.PI;
+                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(angle),
+                                        centerHeight + GameConfig.ROAD_RADIUS * Mathf.Sin(angle), 0);
+                                    go.transform.localEulerAngles = new Vector3(0, 0, -angle * 180 / Mathf.PI);
                                 }
-                                else if (sub >= centerHeight * 3 + TB * 2 && sub > centerHeight * 3 + TB*2)
+                                else if (sub >= centerHeight * 3 + arcLength * 2 && sub > centerHeight * 3 + arcLength*2)
                                 {
-                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, centerHeight - (sub - centerHeight * 3 - TB*2),
+                                    go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, centerHeight - (sub - centerHeight * 3 - arcLength*2),
                                         0);
                                     go.transform.localEulerAngles = new Vector3(0, 0, 0);
                                 }
@@ -563,24 +563,24 @@ namespace PriroMex
             else
             {
                 // With no straights the track is a single circle of radius 250 centred at the
-                // origin, and its lap is 2·TB.
+                // origin, and its lap is 2·arcLength.
                 if (direction == MoveDirection.CW)
                 {
-                    if (sub < TB)
+                    if (sub < arcLength)
                     {
-                        var tt = sub / (TB) * Mathf.PI;
-                        go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(tt), GameConfig.ROAD_RADIUS * Mathf.Sin(tt), 0);
-                        go.transform.localEulerAngles = new Vector3(0, 0, -tt * 180 / Mathf.PI);
+                        var angle = sub / (arcLength) * Mathf.PI;
+                        go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(angle), GameConfig.ROAD_RADIUS * Mathf.Sin(angle), 0);
+                        go.transform.localEulerAngles = new Vector3(0, 0, -angle * 180 / Mathf.PI);
                     }
-                    else if (sub >= TB)
+                    else if (sub >= arcLength)
                     {
-                        if (sub < TB * 2)
+                        if (sub < arcLength * 2)
                         {
-                            var y = (1 - (sub - TB) / (TB)) * Mathf.PI;
-                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(y), -GameConfig.ROAD_RADIUS * Mathf.Sin(y), 0);
-                            go.transform.localEulerAngles = new Vector3(0, 0, y * 180 / Mathf.PI);
+                            var angle = (1 - (sub - arcLength) / (arcLength)) * Mathf.PI;
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(angle), -GameConfig.ROAD_RADIUS * Mathf.Sin(angle), 0);
+                            go.transform.localEulerAngles = new Vector3(0, 0, angle * 180 / Mathf.PI);
                         }
-                        else if (sub >= TB * 2)
+                        else if (sub >= arcLength * 2)
                         {
                             // Distances at or past a full lap clamp to the start point instead of
                             // wrapping around.
@@ -591,21 +591,21 @@ namespace PriroMex
                 }
                 if (direction == MoveDirection.CCW)
                 {
-                    if (sub < TB)
+                    if (sub < arcLength)
                     {
-                        var tt = sub / (TB) * Mathf.PI;
-                        go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(tt), -GameConfig.ROAD_RADIUS * Mathf.Sin(tt), 0);
-                        go.transform.localEulerAngles = new Vector3(0, 0, tt * 180 / Mathf.PI);
+                        var angle = sub / (arcLength) * Mathf.PI;
+                        go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(angle), -GameConfig.ROAD_RADIUS * Mathf.Sin(angle), 0);
+                        go.transform.localEulerAngles = new Vector3(0, 0, angle * 180 / Mathf.PI);
                     }
-                    else if (sub >= TB)
+                    else if (sub >= arcLength)
                     {
-                        if (sub < TB * 2)
+                        if (sub < arcLength * 2)
                         {
-                            var y = (1 - (sub - TB) / (TB)) * Mathf.PI;
-                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(y), GameConfig.ROAD_RADIUS * Mathf.Sin(y), 0);
-                            go.transform.localEulerAngles = new Vector3(0, 0, -y * 180 / Mathf.PI);
+                            var angle = (1 - (sub - arcLength) / (arcLength)) * Mathf.PI;
+                            go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS * Mathf.Cos(angle), GameConfig.ROAD_RADIUS * Mathf.Sin(angle), 0);
+                            go.transform.localEulerAngles = new Vector3(0, 0, -angle * 180 / Mathf.PI);
                         }
-                        else if (sub >= TB * 2)
+                        else if (sub >= arcLength * 2)
                         {
                             go.transform.localPosition = new Vector3(-GameConfig.ROAD_RADIUS, 0, 0);
                             go.transform.localEulerAngles = new Vector3(0, 0, 0);
@@ -625,18 +625,18 @@ namespace PriroMex
         {
             // cw + ccw is the total covered length. The two directions never overlap until they
             // meet, since each one is measured from the same start point.
-            float progress = cw + ccw;
+            float covered = cw + ccw;
             // For example, with centerHeight 200 the lap is 1570.7964 + 800 = 2370.8. cw = 1000
             // plus ccw = 185.4 gives floor(50.0) = 50%.
-            this.progress = Mathf.Min(100,Mathf.FloorToInt((progress / progressLength) * 100));
+            progress = Mathf.Min(100,Mathf.FloorToInt((covered / progressLength) * 100));
             progressText.transform.localScale = Vector3.one;
-            progressText.SetText(this.progress + "%");
+            progressText.SetText(progress + "%");
             // The colour goes from red at 0% to yellow at 50% to green at 100%. Red falls only
             // above 50%, and green rises only up to 50%.
-            progressText.color = new Color(1 - Mathf.Max((this.progress - 50),0) / 50f, Mathf.Min(this.progress, 50) / 50f, 0f);
+            progressText.color = new Color(1 - Mathf.Max((progress - 50),0) / 50f, Mathf.Min(progress, 50) / 50f, 0f);
             // Update returns immediately once this is true, so SubLevelEnded is raised a single
             // time per completion.
-            if (this.progress >= 100 && progress >= progressLength)
+            if (progress >= 100 && covered >= progressLength)
             {
                 Neuron.SubLevelEnded(true);
                 isRotate = false;
@@ -654,7 +654,7 @@ namespace PriroMex
             roadAreas.Clear();
             roadAreas.Add(RoadArea.TOP, new RoadPiece(RoadArea.TOP, 785.3982f, 0));
             roadAreas.Add(RoadArea.BOTTOM, new RoadPiece(RoadArea.BOTTOM, 785.3982f, 0));
-            // This is the base lap without straights, 2·TB. The straight sections add their length
+            // This is the base lap without straights, 2·arcLength. The straight sections add their length
             // below.
             progressLength = 1570.7964f;
             if (Road.instance.centerNum > 0)
@@ -682,9 +682,9 @@ namespace PriroMex
             progressText.gameObject.SetActive(false);
         }
 
-        protected override void OnTap(Vector2 obj)
+        protected override void OnTap(Vector2 position)
         {
-            base.OnTap(obj);
+            base.OnTap(position);
             // Taps are ignored during the countdown, after completion and after a crash.
             if (isRotate)
             {

@@ -25,7 +25,7 @@ namespace PriroMex
         private static bool loses;
         private static bool wins;
 
-        private const string JAVA_CLASS_Name = "com.unity3d.player.UnityPlayer";
+        private const string JAVA_CLASS_NAME = "com.unity3d.player.UnityPlayer";
 
         // level start at 0 
         public static void ResetLevelC()
@@ -214,7 +214,7 @@ namespace PriroMex
         {
             try
             {
-                using (AndroidJavaClass ajc = new AndroidJavaClass(JAVA_CLASS_Name))
+                using (AndroidJavaClass ajc = new AndroidJavaClass(JAVA_CLASS_NAME))
                 {
                     using (AndroidJavaObject aj = ajc.GetStatic<AndroidJavaObject>("currentActivity"))
                     {
@@ -314,9 +314,9 @@ namespace PriroMex
             onRefreshReady.Trigger();
         }
 
-        public static void SelectCarToStart(int carNumner)
+        public static void SelectCarToStart(int carNumber)
         {
-            selectCar = carNumner;
+            selectCar = carNumber;
             onSelectCarToStart.Trigger();
         }
     }

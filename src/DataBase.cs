@@ -132,22 +132,22 @@ namespace PriroMex
         /// <summary>
         /// This takes a zero-based row position, not a CarId.
         /// </summary>
-        public CarData GetCarDataByIdx(int id)
+        public CarData GetCarDataByIdx(int index)
         {
-            return carDatas[id];
+            return carDatas[index];
         }
-        public CarData GetCarDataByID(int _id)
+        public CarData GetCarDataByID(int id)
         {
             
             //충분할때 
-            if (_id > 0 && carDatas.Length >= _id && carDatas[_id-1].CarId == _id)
+            if (id > 0 && carDatas.Length >= id && carDatas[id-1].CarId == id)
             {
-                return carDatas[_id-1];
+                return carDatas[id-1];
             }//if
-            // Scan when row _id-1 does not hold that id. Unknown ids fall back to the first car.
+            // Scan when row id-1 does not hold that id. Unknown ids fall back to the first car.
             for (int i = 0; i < carDatas.Length; i++)
             {
-                if (carDatas[i].CarId == _id)
+                if (carDatas[i].CarId == id)
                 {
                     return carDatas[i];
                 }//if
@@ -175,12 +175,12 @@ namespace PriroMex
             {
                 yield return new WaitForEndOfFrame();
             }//while
-            var temptText = file.text;//텍스트 가져오기 
+            var text = file.text;//텍스트 가져오기 
 
             baseInfo = new BaseInfo();
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.LoadXml(temptText);
+            xmlDoc.LoadXml(text);
             baseInfo.minRate = float.Parse(xmlDoc.ChildNodes[0].Attributes.GetNamedItem("minrate").Value, CultureInfo.InvariantCulture);
             baseInfo.speedRate = float.Parse(xmlDoc.ChildNodes[0].Attributes.GetNamedItem("speedrate").Value, CultureInfo.InvariantCulture);
             baseInfo.maxList = new List<float>();
@@ -193,15 +193,15 @@ namespace PriroMex
 
             //레벨 정보
             tempPath = "file://" + Application.streamingAssetsPath + "/" + "level.csv";
-            WWW temp = new WWW(tempPath);
-            yield return temp;
-            while (!temp.isDone)
+            WWW levelFile = new WWW(tempPath);
+            yield return levelFile;
+            while (!levelFile.isDone)
             {
                 yield return new WaitForEndOfFrame();
             }//while
-            temptText = temp.text;//텍스트 가져오기 
+            text = levelFile.text;//텍스트 가져오기 
 
-            List<string[]> levelList = MyCsvReader.ParseCSV(temptText, ',');
+            List<string[]> levelList = MyCsvReader.ParseCSV(text, ',');
             if (levelList != null)
             {
                 levelDatas = MyCsvReader.Deserialize<LevelConfig>(levelList);

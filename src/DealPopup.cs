@@ -11,9 +11,9 @@ namespace PriroMex
 	public sealed class DealPopup : Singleton<DealPopup>
 	{
 		private CanvasGroup canvas;
-		private Animatronic.Tween timer2;
+		private Animatronic.Tween maskTimer;
 		public CanvasGroup background;
-		private Animatronic.Tween timer;
+		private Animatronic.Tween scaleTimer;
 		public Transform panel;
 		public Button buyButton;
 		public Button noThanksButton;
@@ -34,11 +34,11 @@ namespace PriroMex
 			canvas.alpha = 0;
 			canvas.blocksRaycasts = false;
 			canvas.interactable = false;
-			timer2 = new Animatronic.Tween(5, Animatronic.Tween.EasingType.Spring, OnMaskChanged);
+			maskTimer = new Animatronic.Tween(5, Animatronic.Tween.EasingType.Spring, OnMaskChanged);
 			background.alpha = 0;
 			background.interactable = false;
 			background.blocksRaycasts = false;
-			timer = new Animatronic.Tween(2, Animatronic.Tween.EasingType.MagicalSinus, OnScaleChanged);
+			scaleTimer = new Animatronic.Tween(2, Animatronic.Tween.EasingType.MagicalSinus, OnScaleChanged);
 			panel.transform.localScale = Vector3.zero;
 			buyButton.onClick.AddListener(Premium.BuyDeal);
 			noThanksButton.onClick.AddListener(Hide);
@@ -81,11 +81,11 @@ namespace PriroMex
 			canvas.alpha = 1;
 			canvas.blocksRaycasts = true;
 			canvas.interactable = true;
-			timer2.PlayForward();
+			maskTimer.PlayForward();
 			background.alpha = 1;
 			background.interactable = true;
 			background.blocksRaycasts = true;
-			timer.PlayForward();
+			scaleTimer.PlayForward();
 		}
 		
 		private void Hide()
@@ -93,11 +93,11 @@ namespace PriroMex
 			canvas.alpha = 0;
 			canvas.blocksRaycasts = false;
 			canvas.interactable = false;
-			timer2.PlayBackward();
+			maskTimer.PlayBackward();
 			background.alpha = 0;
 			background.interactable = false;
 			background.blocksRaycasts = false;
-			timer.PlayBackward();
+			scaleTimer.PlayBackward();
 		}
 		
 		private void OnMaskChanged(float value)

@@ -18,25 +18,25 @@ namespace PriroMex
         public int center_num;
         public float min_base;
         public int cur_sub_level;
-        public LevelInfo (int mlevel)
+        public LevelInfo (int level)
         {
-            this.level = mlevel;
+            this.level = level;
             this.success = false;
-            var temp = Singleton<DataBase>.instance.GetLevelData(level);
-            center_num = temp.center_num;
-            max_turn = temp.max_turn;
-            sub_level = temp.sub_level;
-            min_base = temp.min_base;
-            ori_speed = temp.speed;
+            var config = Singleton<DataBase>.instance.GetLevelData(level);
+            center_num = config.center_num;
+            max_turn = config.max_turn;
+            sub_level = config.sub_level;
+            min_base = config.min_base;
+            ori_speed = config.speed;
             // With center_num 2 and speed 1: (2*120 + 1570.7964) * 1 = 1810.7964.
-            speed = (temp.center_num * GameConfig.CENTER_CELL_HEIGHT * 2 + 1570.7964f) * temp.speed;
+            speed = (config.center_num * GameConfig.CENTER_CELL_HEIGHT * 2 + 1570.7964f) * config.speed;
             // Sub-levels are counted from 1.
             cur_sub_level = 1;
         }
 
-        public static implicit operator int(LevelInfo _this)
+        public static implicit operator int(LevelInfo levelInfo)
         {
-            return _this.level;
+            return levelInfo.level;
         }
         public void ToNextSubLevel()
         {

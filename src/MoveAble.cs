@@ -57,7 +57,7 @@ namespace PriroMex
             if (carPos == CarPosition.TOP || carPos == CarPosition.BOTTOM)
             {
                 //直径500 周长=500*PI=1570.7964
-                float degree = 1f * distance / 1570.7964f * 360;
+                float degree = distance / 1570.7964f * 360;
                 if (direction == MoveDirection.CW)
                 {
                     localEuler = new Vector3(localEuler.x, localEuler.y, localEuler.z - degree);
@@ -68,9 +68,9 @@ namespace PriroMex
                 }
                 // Adds 180 degrees because euler 0 on the left straight corresponds to angle pi on
                 // the circle.
-                float eular = 180 * 1.0f / 180 * Mathf.PI + (localEuler.z / 180 * Mathf.PI);
-                float newX = Mathf.Cos(eular) * GameConfig.ROAD_RADIUS;
-                float newY = Mathf.Sin(eular) * GameConfig.ROAD_RADIUS;
+                float angle = Mathf.PI + (localEuler.z / 180 * Mathf.PI);
+                float newX = Mathf.Cos(angle) * GameConfig.ROAD_RADIUS;
+                float newY = Mathf.Sin(angle) * GameConfig.ROAD_RADIUS;
                 if (carPos == CarPosition.TOP)
                     newY += Singleton<Road>.instance.centerHeight;
                 else newY -= Singleton<Road>.instance.centerHeight;

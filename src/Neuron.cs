@@ -410,7 +410,7 @@ namespace PriroMex
             }
         }
 
-        private const string JAVA_CLASS_Name = "com.unity3d.player.UnityPlayer";
+        private const string JAVA_CLASS_NAME = "com.unity3d.player.UnityPlayer";
 
         /// <summary>
         /// Calls a method on the current Android activity; any failure, including running off
@@ -421,7 +421,7 @@ namespace PriroMex
             Debug.Log("CallJavaFunc " + methodName);
             try
             {
-                using (AndroidJavaClass ajc = new AndroidJavaClass(JAVA_CLASS_Name))
+                using (AndroidJavaClass ajc = new AndroidJavaClass(JAVA_CLASS_NAME))
                 {
                     using (AndroidJavaObject aj = ajc.GetStatic<AndroidJavaObject>("currentActivity"))
                     {
@@ -443,7 +443,7 @@ namespace PriroMex
             Debug.Log("CallJavaFuncRBool " + methodName);
             try
             {
-                using (AndroidJavaClass ajc = new AndroidJavaClass(JAVA_CLASS_Name))
+                using (AndroidJavaClass ajc = new AndroidJavaClass(JAVA_CLASS_NAME))
                 {
                     using (AndroidJavaObject aj = ajc.GetStatic<AndroidJavaObject>("currentActivity"))
                     {

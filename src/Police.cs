@@ -20,7 +20,7 @@ namespace PriroMex
         /// <summary>
         /// Starts at MaxValue so no reversal happens until RandomTurnSpeed sets a real interval.
         /// </summary>
-        float curBase = float.MaxValue;
+        float turnCountdown = float.MaxValue;
 
 		void Update()
 		{
@@ -29,9 +29,9 @@ namespace PriroMex
                 CarPosition newPos = OnUpdate();
 
                 carPos = newPos;
-                curBase -= Time.deltaTime;
+                turnCountdown -= Time.deltaTime;
                 // When the countdown expires a new interval is drawn before reversing direction.
-                if (curBase < 0)
+                if (turnCountdown < 0)
                 {
                     RandomTurnSpeed();
 
@@ -150,9 +150,9 @@ namespace PriroMex
                 // Turns beyond the list length reuse the last entry; an empty maxList would make
                 // idx -1 and throw.
                 if (curTurn > lst.Count) idx = lst.Count - 1;
-                float maxTUrnSpeed = lst[idx];
+                float maxTurnSpeed = lst[idx];
 
-                duration = minTurnSpeed + (maxTUrnSpeed - minTurnSpeed) * Random.value;
+                duration = minTurnSpeed + (maxTurnSpeed - minTurnSpeed) * Random.value;
             }
             if (Neuron.GetCurrentLevel() == 1)
             {
@@ -163,18 +163,18 @@ namespace PriroMex
             }
             // Duration is scaled by turnSpeed, so faster sublevels turn back sooner; e.g. duration
             // 3 with turnSpeed 1.5 gives 2 seconds.
-            curBase = duration / turnSpeed;
+            turnCountdown = duration / turnSpeed;
 			
         }
 
         public void ReliveRePos()
         {
             Vector3 oldPos = gameObject.transform.localPosition;
-            Vector3 oldEular = gameObject.transform.localEulerAngles;
+            Vector3 oldEuler = gameObject.transform.localEulerAngles;
             // Mirrors through the origin, which maps the oval onto itself, and rotates 180 degrees
             // so heading stays tangent.
             gameObject.transform.localPosition = new Vector3(-oldPos.x, -oldPos.y, 0);
-            gameObject.transform.localEulerAngles = new Vector3(0, 0, oldEular.z - 180);
+            gameObject.transform.localEulerAngles = new Vector3(0, 0, oldEuler.z - 180);
             if (carPos == CarPosition.LEFT)
                 carPos = CarPosition.RIGHT;
             else if (carPos == CarPosition.RIGHT)

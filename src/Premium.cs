@@ -9,7 +9,7 @@ namespace PriroMex {
             return -1000;
         }
 
-        private static void SetupAds() {
+        private static void LoadPremium() {
             // Either product counts as premium.
             premium = Store.IsOwned(ProductIds.PREMIUM) || Store.IsOwned(ProductIds.PREMIUM_DEAL);
             ready = true;
@@ -21,7 +21,7 @@ namespace PriroMex {
         /// </summary>
         public static bool IsPremium() {
             if (!ready) {
-                SetupAds();
+                LoadPremium();
             }
 
             return premium;

@@ -56,7 +56,7 @@ namespace PriroMex
 			bgRT.sizeDelta = new Vector2(125 + 45 * totalCount, 66);
 		}
 
-		private void YesMe()
+		private void MarkDone()
 		{
 			// Marks every sub-level up to the current one as done.
 			for (int i = 1; i <= Neuron.GetCurrentSubLevel(); i++)
@@ -109,7 +109,7 @@ namespace PriroMex
 			base.OnSubLevelEnded(win);
 			if (win)
 			{
-				YesMe();
+				MarkDone();
                 recordSubLevel = Neuron.GetCurrentSubLevel();
                 Data.SaveInt(LAST_SUB_LEVEL_KEY, recordSubLevel);
             }
@@ -118,12 +118,12 @@ namespace PriroMex
 		protected override void OnShowSelectCar()
 		{
 			base.OnShowSelectCar();
-			int int_ = (int)Singleton<DataBase>.instance.userInfoJson.GetNumber("level");
-			LevelConfig levelData = Singleton<DataBase>.instance.GetLevelData(int_);
+			int level = (int)Singleton<DataBase>.instance.userInfoJson.GetNumber("level");
+			LevelConfig levelData = Singleton<DataBase>.instance.GetLevelData(level);
 			itemRoot.SetActive(true);
 			RefreshView(levelData.sub_level);
-			from.text = int_.ToString();
-			to.text = (int_ + 1).ToString();
+			from.text = level.ToString();
+			to.text = (level + 1).ToString();
 		}
 	}
 }

@@ -61,14 +61,14 @@ namespace PriroMex
         /// </summary>
         private static void Cache()
         {
-            T val = Get();
-            int cacheCount = val.GetCacheCount();
-            T[] objArray = new T[cacheCount];
-            objArray[0] = val;
+            T first = Get();
+            int cacheCount = first.GetCacheCount();
+            T[] instances = new T[cacheCount];
+            instances[0] = first;
             for (int index = 1; index < cacheCount; ++index)
-                objArray[index] = Get();
+                instances[index] = Get();
             for (int index = 0; index < cacheCount; ++index)
-                objArray[index].Kill();
+                instances[index].Kill();
         }
     }
 }

@@ -78,8 +78,8 @@ namespace PriroMex
         {
             while (true)
             {
-                float ss = UnityEngine.Random.value;
-                yield return new WaitForSeconds(ss);
+                float delay = UnityEngine.Random.value;
+                yield return new WaitForSeconds(delay);
                 // frontIndex is read again on every pass, so fish follow whichever front
                 // GetBackground last chose.
                 Transform thisImage = fronts[frontIndex];
@@ -128,8 +128,8 @@ namespace PriroMex
         {
             while (true)
             {
-                float ss = UnityEngine.Random.value;
-                yield return new WaitForSeconds(ss);
+                float delay = UnityEngine.Random.value;
+                yield return new WaitForSeconds(delay);
                 Transform thisImage = fronts[frontIndex];
                 Transform top = thisImage.Find("top");
                 Transform center = thisImage.Find("center");
@@ -196,10 +196,10 @@ namespace PriroMex
             ftop.localPosition = new Vector3(0, addHeight * hLevel, 0);
             bottom.localPosition = new Vector3(0, -addHeight * hLevel, 0);
             fbottom.localPosition = new Vector3(0, -addHeight * hLevel, 0);
-            Vector2 vv = fcenter.GetComponent<SpriteRenderer>().size;
-            fcenter.GetComponent<SpriteRenderer>().size = new Vector2(vv.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel + 1));
-            Vector2 bb = center.GetComponent<SpriteRenderer>().size;
-            center.GetComponent<SpriteRenderer>().size = new Vector2(bb.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+            Vector2 frontSize = fcenter.GetComponent<SpriteRenderer>().size;
+            fcenter.GetComponent<SpriteRenderer>().size = new Vector2(frontSize.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel + 1));
+            Vector2 backSize = center.GetComponent<SpriteRenderer>().size;
+            center.GetComponent<SpriteRenderer>().size = new Vector2(backSize.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
 
             Transform mTop1 = tempFill.Find("top");
             Transform mLeft1 = tempFill.Find("left");
@@ -271,10 +271,10 @@ namespace PriroMex
 
         /// <summary>
         /// Lays out the live road for a level with hLevel center rows. It also stores centerNum and
-        /// centerHeight, which OnSubLevelStarted and RefeshRoadArea rely on later. It reads the
-        /// image fields that shuaxinyanse assigns, so shuaxinyanse must have run first.
+        /// centerHeight, which OnSubLevelStarted and RefreshRoadArea rely on later. It reads the
+        /// image fields that RefreshColors assigns, so RefreshColors must have run first.
         /// </summary>
-        void GetBackground(int indx, int hLevel)
+        void GetBackground(int level, int hLevel)
         {
             centerNum = hLevel;
             Transform top = back.Find("top");
@@ -283,7 +283,7 @@ namespace PriroMex
             // Level index 1 always uses the first front. Every other index picks one at random,
             // and that choice is shared with the fish loops and GetFrontBg.
             frontIndex = 0;
-            if (indx != 1)
+            if (level != 1)
             {
                 frontIndex = UnityEngine.Random.Range(0, fronts.Length);
             }
@@ -304,10 +304,10 @@ namespace PriroMex
             ftop.localPosition = new Vector3(0, addHeight * hLevel, 0);
             bottom.localPosition = new Vector3(0, -addHeight * hLevel, 0);
             fbottom.localPosition = new Vector3(0, -addHeight * hLevel, 0);
-            Vector2 vv = fcenter.GetComponent<SpriteRenderer>().size;
-            fcenter.GetComponent<SpriteRenderer>().size = new Vector2(vv.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel + 1));
-            Vector2 bb = center.GetComponent<SpriteRenderer>().size;
-            center.GetComponent<SpriteRenderer>().size = new Vector2(bb.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+            Vector2 frontSize = fcenter.GetComponent<SpriteRenderer>().size;
+            fcenter.GetComponent<SpriteRenderer>().size = new Vector2(frontSize.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel + 1));
+            Vector2 backSize = center.GetComponent<SpriteRenderer>().size;
+            center.GetComponent<SpriteRenderer>().size = new Vector2(backSize.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
 
             // centerHeight is half the center span. For hLevel = 3 it is 90, so the side bars are
             // 180 tall, matching the 60 * 3 back center.
@@ -322,7 +322,7 @@ namespace PriroMex
             topLeftImage.anchoredPosition = new Vector2(0, centerHeight);
             topRightImage.anchoredPosition = new Vector2(0, centerHeight);
 
-            // The top and bottom edge fills start empty. RefeshRoadArea fills them in as road
+            // The top and bottom edge fills start empty. RefreshRoadArea fills them in as road
             // pieces report their extents.
             topLeftImage.GetComponent<Image>().fillAmount = 0;
             topRightImage.GetComponent<Image>().fillAmount = 0;
@@ -334,7 +334,7 @@ namespace PriroMex
             bottomRightImage.GetComponent<Image>().fillAmount = 0;
 
             // The edge containers are inset by centerHeight from both ends, so they cover only the
-            // straight middle section. RefeshRoadArea adds per-piece offsets on top of this same
+            // straight middle section. RefreshRoadArea adds per-piece offsets on top of this same
             // base.
             LT.offsetMin = new Vector2(0, centerHeight);
             LT.offsetMax = new Vector2(0, -centerHeight);
@@ -359,10 +359,10 @@ namespace PriroMex
         /// fields, and tints every edge with the selected car's colour. Callers run this before
         /// GetBackground, which reads those fields.
         /// </summary>
-        void shuaxinyanse()
+        void RefreshColors()
         {
-            int indx = Controller.GetSelectCar();
-            CarData carData = Singleton<DataBase>.instance.GetCarDataByID(indx);
+            int carId = Controller.GetSelectCar();
+            CarData carData = Singleton<DataBase>.instance.GetCarDataByID(carId);
             Color useColor = carData.color.HexToColor();
             // The car colour is drawn at 70% opacity. In rainbow mode it is replaced with
             // translucent white, so the rainbow sprite's own colours show through.
@@ -441,42 +441,42 @@ namespace PriroMex
             // later activates already has the right colour.
             Transform mTop1 = tempFill.Find("top");
             Transform mLeft1 = tempFill.Find("left");
-            Transform mRgiht = tempFill.Find("right");
+            Transform mRight1 = tempFill.Find("right");
             Transform mBottom1 = tempFill.Find("bottom");
             mLeft1.GetComponent<SpriteRenderer>().color = useColor;
-            mRgiht.GetComponent<SpriteRenderer>().color = useColor;
+            mRight1.GetComponent<SpriteRenderer>().color = useColor;
             mTop1.GetComponent<SpriteRenderer>().color = useColor;
             mBottom1.GetComponent<SpriteRenderer>().color = useColor;
 
             Transform tmTop = tempFill.Find("topR");
             Transform tmLeft = tempFill.Find("leftR");
-            Transform tmRgiht = tempFill.Find("rightR");
+            Transform tmRight = tempFill.Find("rightR");
             Transform tmBottom = tempFill.Find("bottomR");
             tmLeft.GetComponent<SpriteRenderer>().color = useColor;
-            tmRgiht.GetComponent<SpriteRenderer>().color = useColor;
+            tmRight.GetComponent<SpriteRenderer>().color = useColor;
             tmTop.GetComponent<SpriteRenderer>().color = useColor;
             tmBottom.GetComponent<SpriteRenderer>().color = useColor;
         }
 
-        protected override void OnRefresh(LevelInfo status)
+        protected override void OnRefresh(LevelInfo level)
         {
-            base.OnRefresh(status);
+            base.OnRefresh(level);
         }
 
         /// <summary>
         /// The order matters here. Colours and image references are set first, then the live road
         /// is sized for the new level.
         /// </summary>
-        protected override void OnSubLevelReadyToStart(int kk)
+        protected override void OnSubLevelReadyToStart(int subLevel)
         {
-            base.OnSubLevelReadyToStart(kk);
-            shuaxinyanse();
+            base.OnSubLevelReadyToStart(subLevel);
+            RefreshColors();
 
             GetBackground((int)Neuron.GetCurrentLevel(), Neuron.GetCurrentLevel().center_num);
 
             // The first sub-level places the road directly with no animation, and hides the
             // outgoing copy.
-            if (kk == 0)
+            if (subLevel == 0)
             {
                 gameRoad.localPosition = new Vector3(0, 0, 0);
                 gameRoad.localScale = new Vector3(1, 1, 1);
@@ -507,10 +507,10 @@ namespace PriroMex
         /// used for this sub-level, ready to slide away on the next one. The first sub-level uses a
         /// flat road with no center rows.
         /// </summary>
-        protected override void OnSubLevelStarted(int kk)
+        protected override void OnSubLevelStarted(int subLevel)
         {
-            base.OnSubLevelStarted(kk);
-            if (kk == 0)
+            base.OnSubLevelStarted(subLevel);
+            if (subLevel == 0)
             {
                 GetFrontBg(0);
             }
@@ -536,7 +536,7 @@ namespace PriroMex
         protected override void OnShowSelectCar()
         {
             base.OnShowSelectCar();
-            shuaxinyanse();
+            RefreshColors();
             GetBackground(1, 0);
             GetFrontBg(0);
         }
@@ -545,10 +545,10 @@ namespace PriroMex
         /// A win extends the streak and a loss resets it to zero. Both are saved right away, so the
         /// value read in Start stays current.
         /// </summary>
-        protected override void OnLevelEnded(bool bl)
+        protected override void OnLevelEnded(bool win)
         {
-            base.OnLevelEnded(bl);
-            if (bl)
+            base.OnLevelEnded(win);
+            if (win)
             {
                 continueWinCount++;
                 Data.SaveInt(DataBase.WIN_GAME_COUNT, continueWinCount);
@@ -565,35 +565,35 @@ namespace PriroMex
         /// inset of the left or right containers away from the centerHeight base. Top and bottom
         /// pieces set the two radial fills so the gap between them matches the piece.
         /// </summary>
-        public void RefeshRoadArea(Dictionary<RoadArea, RoadPiece> ariaDict)
+        public void RefreshRoadArea(Dictionary<RoadArea, RoadPiece> areaDict)
         {
-            foreach (RoadArea iii in ariaDict.Keys)
+            foreach (RoadArea area in areaDict.Keys)
             {
-                RoadPiece aa = ariaDict[iii];
-                if (aa.roadArea == RoadArea.LEFT)
+                RoadPiece piece = areaDict[area];
+                if (piece.roadArea == RoadArea.LEFT)
                 {
-                    LT.offsetMin = new Vector2(0, centerHeight + aa.TopBottomOffset);
-                    LT.offsetMax = new Vector2(0, -centerHeight + aa.TopTopOffset);
+                    LT.offsetMin = new Vector2(0, centerHeight + piece.TopBottomOffset);
+                    LT.offsetMax = new Vector2(0, -centerHeight + piece.TopTopOffset);
 
-                    LB.offsetMin = new Vector2(0, centerHeight + aa.BottomBottomOffset);
-                    LB.offsetMax = new Vector2(0, -centerHeight + aa.BottomTopOffset);
+                    LB.offsetMin = new Vector2(0, centerHeight + piece.BottomBottomOffset);
+                    LB.offsetMax = new Vector2(0, -centerHeight + piece.BottomTopOffset);
                 }
-                if (aa.roadArea == RoadArea.RIGHT)
+                if (piece.roadArea == RoadArea.RIGHT)
                 {
-                    RT.offsetMin = new Vector2(0, centerHeight + aa.TopBottomOffset);
-                    RT.offsetMax = new Vector2(0, -centerHeight + aa.TopTopOffset);
+                    RT.offsetMin = new Vector2(0, centerHeight + piece.TopBottomOffset);
+                    RT.offsetMax = new Vector2(0, -centerHeight + piece.TopTopOffset);
 
-                    RB.offsetMin = new Vector2(0, centerHeight + aa.BottomBottomOffset);
-                    RB.offsetMax = new Vector2(0, -centerHeight + aa.BottomTopOffset);
+                    RB.offsetMin = new Vector2(0, centerHeight + piece.BottomBottomOffset);
+                    RB.offsetMax = new Vector2(0, -centerHeight + piece.BottomTopOffset);
                 }
-                if (aa.roadArea == RoadArea.TOP)
+                if (piece.roadArea == RoadArea.TOP)
                 {
                     // The left fill covers 0 to from, and the right fill covers to through 1. The
                     // 0.001 added to each one widens it slightly. For from = 0.3 and to = 0.7, the
                     // fills are 0.301 and 0.299.
-                    if (aa.from > 0)
+                    if (piece.from > 0)
                     {
-                        topLeftImage.GetComponent<Image>().fillAmount = aa.from + 0.001f;
+                        topLeftImage.GetComponent<Image>().fillAmount = piece.from + 0.001f;
                     }
                     else
                     {
@@ -602,28 +602,28 @@ namespace PriroMex
 
                     // When to reaches 1, nothing is left for the right fill, so it is set to 0
                     // rather than to a slightly negative amount.
-                    if (1 - aa.to > 0)
+                    if (1 - piece.to > 0)
                     {
-                        topRightImage.GetComponent<Image>().fillAmount = 1 - aa.to - 0.001f;
+                        topRightImage.GetComponent<Image>().fillAmount = 1 - piece.to - 0.001f;
                     }
                     else
                     {
                         topRightImage.GetComponent<Image>().fillAmount = 0;
                     }
                 }
-                if (aa.roadArea == RoadArea.BOTTOM)
+                if (piece.roadArea == RoadArea.BOTTOM)
                 {
-                    if (aa.from > 0)
+                    if (piece.from > 0)
                     {
-                        bottomLeftImage.GetComponent<Image>().fillAmount = aa.from + 0.001f;
+                        bottomLeftImage.GetComponent<Image>().fillAmount = piece.from + 0.001f;
                     }
                     else
                     {
                         bottomLeftImage.GetComponent<Image>().fillAmount = 0;
                     }
-                    if (1 - aa.to > 0)
+                    if (1 - piece.to > 0)
                     {
-                        bottomRightImage.GetComponent<Image>().fillAmount = 1 - aa.to - 0.001f;
+                        bottomRightImage.GetComponent<Image>().fillAmount = 1 - piece.to - 0.001f;
                     }
                     else
                     {

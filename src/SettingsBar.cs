@@ -25,7 +25,7 @@ namespace PriroMex
             m_cg.alpha = 0;
             m_cg.blocksRaycasts = false;
             m_cg.interactable = false;
-            m_animation = new Animatronic.Tween(5, Animatronic.Tween.EasingType.Spring, (x) =>
+            m_backgroundAnimation = new Animatronic.Tween(5, Animatronic.Tween.EasingType.Spring, (x) =>
             {
                 // Unity's bool check on the object skips the write if the background has been
                 // destroyed while the tween still runs.
@@ -37,7 +37,7 @@ namespace PriroMex
             background.interactable = false;
             background.blocksRaycasts = false;
 
-            m_animation2 = new Animatronic.Tween(2, Animatronic.Tween.EasingType.MagicalSinus, (x) =>
+            m_panelAnimation = new Animatronic.Tween(2, Animatronic.Tween.EasingType.MagicalSinus, (x) =>
             {
                 if (panel)
                     panel.transform.localScale = new Vector3(x, x, x);
@@ -45,18 +45,18 @@ namespace PriroMex
             // Scale starts at zero to match the start of the forward tween, so the panel grows
             // from nothing.
             panel.transform.localScale = Vector3.zero;
-            m_cg2 = panel.GetComponent<CanvasGroup>();
-            m_cg2.alpha = 0;
-            m_cg2.interactable = false;
-            m_cg2.blocksRaycasts = false;
+            m_panelCg = panel.GetComponent<CanvasGroup>();
+            m_panelCg.alpha = 0;
+            m_panelCg.interactable = false;
+            m_panelCg.blocksRaycasts = false;
 
             // A tap on the dimmed background is the way to close the panel.
             background.GetComponent<Button>().onClick.AddListener(OnClickClose);
         }
 
-        Animatronic.Tween m_animation;
-        CanvasGroup m_cg2;
-        Animatronic.Tween m_animation2;
+        Animatronic.Tween m_backgroundAnimation;
+        CanvasGroup m_panelCg;
+        Animatronic.Tween m_panelAnimation;
         /// <summary>
         /// Raycasts and interactivity are turned back on along with alpha; otherwise the panel
         /// would be visible but would not react.
@@ -66,14 +66,14 @@ namespace PriroMex
             m_cg.alpha = 1;
             m_cg.blocksRaycasts = true;
             m_cg.interactable = true;
-            m_animation.PlayForward(false);
+            m_backgroundAnimation.PlayForward(false);
             background.alpha = 1;
             background.interactable = true;
             background.blocksRaycasts = true;
-            m_cg2.alpha = 1;
-            m_cg2.interactable = true;
-            m_cg2.blocksRaycasts = true;
-            m_animation2.PlayForward(false);
+            m_panelCg.alpha = 1;
+            m_panelCg.interactable = true;
+            m_panelCg.blocksRaycasts = true;
+            m_panelAnimation.PlayForward(false);
         }
 
         void OnClickClose()
@@ -83,11 +83,11 @@ namespace PriroMex
             m_cg.alpha = 0;
             m_cg.blocksRaycasts = false;
             m_cg.interactable = false;
-            m_animation.PlayBackward(false);
+            m_backgroundAnimation.PlayBackward(false);
             background.alpha = 0;
             background.interactable = false;
             background.blocksRaycasts = false;
-            m_animation2.PlayBackward(false);
+            m_panelAnimation.PlayBackward(false);
         }
 
     }

@@ -73,27 +73,27 @@ namespace PriroMex {
 		}
 		
 		/// <summary>
-		/// Shuffles values1 in place, so the caller's array is changed. count must not exceed
-		/// values1.Length.
+		/// Shuffles values in place, so the caller's array is changed. count must not exceed
+		/// values.Length.
 		/// </summary>
-		public static T[] Sample<T>(T[] values1, int count) {
-			T[] values0 = new T[count];
+		public static T[] Sample<T>(T[] values, int count) {
+			T[] sample = new T[count];
 
 			for (int i = 0; i < count; i++) {
-				if (i == values1.Length - 1) {
-					values0[i] = values1[i];
+				if (i == values.Length - 1) {
+					sample[i] = values[i];
 				} else {
 					// Range's upper bound is exclusive, so the swap partner comes from position i
 					// or after it.
-					int index = UnityEngine.Random.Range(i, values1.Length);
-					T temp = values1[index];
-					values1[index] = values1[i];
-					values1[i] = temp;
-					values0[i] = temp;
+					int index = UnityEngine.Random.Range(i, values.Length);
+					T temp = values[index];
+					values[index] = values[i];
+					values[i] = temp;
+					sample[i] = temp;
 				}
 			}
 
-			return values0;
+			return sample;
 		}
 	}
 
