@@ -17,7 +17,7 @@ namespace PriroMex
         void OnTriggerEnter2D(Collider2D other)
         {
             Debug.Log("OnTriggerEnter2D");
-            PriroMex.Neuron.SubLevelEnded(false);
+            Neuron.SubLevelEnded(false);
         }
     }
 }

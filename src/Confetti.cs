@@ -106,11 +106,11 @@ namespace PriroMex
 			}
 			else
 			{
-				Transform transform = base.transform.Find("fail");
+				Transform fail = transform.Find("fail");
 				Vector3 position = ChaseCar.instance.transform.position;
 				// Moves the fail particles to the chase car while keeping their own depth.
-				transform.position = new Vector3(position.x, position.y, transform.position.z);
-				foreach (ParticleSystem o in transform.GetComponentsInChildren<ParticleSystem>(true))
+				fail.position = new Vector3(position.x, position.y, fail.position.z);
+				foreach (ParticleSystem o in fail.GetComponentsInChildren<ParticleSystem>(true))
 				{
 					o.Play(true);
 				}

@@ -6,18 +6,18 @@ namespace PriroMex
     {
         void Awake()
         {
-            var tempCamera = this.gameObject.GetComponent<Camera>();
+            var gameCamera = this.gameObject.GetComponent<Camera>();
 
-            float phoneScale = (float)(Screen.height) / (float)(Screen.width);
+            float phoneScale = (float)Screen.height / Screen.width;
             // If height/width > 1.8, the half-height is 720 (e.g. 2340x1080 = 2.17). Otherwise it
             // is 640 (1920x1080 = 1.78).
             if (phoneScale > 1.8)
             {
-                tempCamera.orthographicSize = 720;
+                gameCamera.orthographicSize = 720;
             }
             else
             {
-                tempCamera.orthographicSize = 640;
+                gameCamera.orthographicSize = 640;
             }
         }
     }

@@ -43,9 +43,8 @@ namespace PriroMex {
         }
 
         private static bool IsSentenceUpperCase(string line) {
-            string text = line;
-            for (int i = 0; i < text.Length; i++) {
-                char value = text[i];
+            for (int i = 0; i < line.Length; i++) {
+                char value = line[i];
                 if (char.IsLetter(value) && !char.IsUpper(value)) {
                     return false;
                 }

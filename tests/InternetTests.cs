@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job 21, in-process: the start has no command to cut the network, so the engine's internet
+    /// In-process: the start has no command to cut the network, so the engine's internet
     /// state is switched here and Device, as the game sets it up, tells the neurons.
     /// </summary>
     public class InternetTests
