@@ -201,71 +201,71 @@ namespace PriroMex
             Vector2 backSize = center.GetComponent<SpriteRenderer>().size;
             center.GetComponent<SpriteRenderer>().size = new Vector2(backSize.x, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
 
-            Transform mTop1 = tempFill.Find("top");
-            Transform mLeft1 = tempFill.Find("left");
-            Transform mRight1 = tempFill.Find("right");
-            Transform mBottom1 = tempFill.Find("bottom");
+            Transform fillTop = tempFill.Find("top");
+            Transform fillLeft = tempFill.Find("left");
+            Transform fillRight = tempFill.Find("right");
+            Transform fillBottom = tempFill.Find("bottom");
 
-            Transform tmTop = tempFill.Find("topR");
-            Transform tmLeft = tempFill.Find("leftR");
-            Transform tmRight = tempFill.Find("rightR");
-            Transform tmBottom = tempFill.Find("bottomR");
+            Transform rainbowTop = tempFill.Find("topR");
+            Transform rainbowLeft = tempFill.Find("leftR");
+            Transform rainbowRight = tempFill.Find("rightR");
+            Transform rainbowBottom = tempFill.Find("bottomR");
 
             // The fill caps sit 162 units past the road caps, symmetric about the middle. For
             // hLevel = 2, they sit at +222 and -222.
-            mTop1.localPosition = new Vector3(0, 162 + addHeight * hLevel, 0);
-            mBottom1.localPosition = new Vector3(0, -150 - 12 - addHeight * hLevel, 0);
+            fillTop.localPosition = new Vector3(0, 162 + addHeight * hLevel, 0);
+            fillBottom.localPosition = new Vector3(0, -150 - 12 - addHeight * hLevel, 0);
 
-            tmTop.localPosition = new Vector3(0, 162 + addHeight * hLevel, 0);
-            tmBottom.localPosition = new Vector3(0, -150 - 12 - addHeight * hLevel, 0);
+            rainbowTop.localPosition = new Vector3(0, 162 + addHeight * hLevel, 0);
+            rainbowBottom.localPosition = new Vector3(0, -150 - 12 - addHeight * hLevel, 0);
 
             // With no center rows, the side fill pieces would have zero height, so all of them are
             // hidden.
             if (hLevel > 0)
             {
-                tmRight.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
-                tmLeft.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
-                mRight1.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
-                mLeft1.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+                rainbowRight.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+                rainbowLeft.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+                fillRight.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
+                fillLeft.GetComponent<SpriteRenderer>().size = new Vector2(GameConfig.ROAD_WIDTH, GameConfig.CENTER_CELL_HEIGHT * (hLevel));
 
                 // Two or more wins in a row switches to the "R" (rainbow) variants. Exactly one of
                 // each pair is left active.
                 if (continueWinCount >= 2)
                 {
-                    tmRight.gameObject.SetActive(true);
-                    tmLeft.gameObject.SetActive(true);
-                    mRight1.gameObject.SetActive(false);
-                    mLeft1.gameObject.SetActive(false);
+                    rainbowRight.gameObject.SetActive(true);
+                    rainbowLeft.gameObject.SetActive(true);
+                    fillRight.gameObject.SetActive(false);
+                    fillLeft.gameObject.SetActive(false);
                 }
                 else
                 {
-                    mRight1.gameObject.SetActive(true);
-                    mLeft1.gameObject.SetActive(true);
-                    tmRight.gameObject.SetActive(false);
-                    tmLeft.gameObject.SetActive(false);
+                    fillRight.gameObject.SetActive(true);
+                    fillLeft.gameObject.SetActive(true);
+                    rainbowRight.gameObject.SetActive(false);
+                    rainbowLeft.gameObject.SetActive(false);
                 }
             }
             else
             {
-                tmRight.gameObject.SetActive(false);
-                tmLeft.gameObject.SetActive(false);
-                mRight1.gameObject.SetActive(false);
-                mLeft1.gameObject.SetActive(false);
+                rainbowRight.gameObject.SetActive(false);
+                rainbowLeft.gameObject.SetActive(false);
+                fillRight.gameObject.SetActive(false);
+                fillLeft.gameObject.SetActive(false);
             }
 
             if (continueWinCount >= 2)
             {
-                mTop1.gameObject.SetActive(false);
-                mBottom1.gameObject.SetActive(false);
-                tmTop.gameObject.SetActive(true);
-                tmBottom.gameObject.SetActive(true);
+                fillTop.gameObject.SetActive(false);
+                fillBottom.gameObject.SetActive(false);
+                rainbowTop.gameObject.SetActive(true);
+                rainbowBottom.gameObject.SetActive(true);
             }
             else
             {
-                mTop1.gameObject.SetActive(true);
-                mBottom1.gameObject.SetActive(true);
-                tmTop.gameObject.SetActive(false);
-                tmBottom.gameObject.SetActive(false);
+                fillTop.gameObject.SetActive(true);
+                fillBottom.gameObject.SetActive(true);
+                rainbowTop.gameObject.SetActive(false);
+                rainbowBottom.gameObject.SetActive(false);
             }
         }
 
@@ -439,23 +439,23 @@ namespace PriroMex
 
             // Both the normal and the rainbow fill pieces are tinted, so whichever set GetFrontBg
             // later activates already has the right colour.
-            Transform mTop1 = tempFill.Find("top");
-            Transform mLeft1 = tempFill.Find("left");
-            Transform mRight1 = tempFill.Find("right");
-            Transform mBottom1 = tempFill.Find("bottom");
-            mLeft1.GetComponent<SpriteRenderer>().color = useColor;
-            mRight1.GetComponent<SpriteRenderer>().color = useColor;
-            mTop1.GetComponent<SpriteRenderer>().color = useColor;
-            mBottom1.GetComponent<SpriteRenderer>().color = useColor;
+            Transform fillTop = tempFill.Find("top");
+            Transform fillLeft = tempFill.Find("left");
+            Transform fillRight = tempFill.Find("right");
+            Transform fillBottom = tempFill.Find("bottom");
+            fillLeft.GetComponent<SpriteRenderer>().color = useColor;
+            fillRight.GetComponent<SpriteRenderer>().color = useColor;
+            fillTop.GetComponent<SpriteRenderer>().color = useColor;
+            fillBottom.GetComponent<SpriteRenderer>().color = useColor;
 
-            Transform tmTop = tempFill.Find("topR");
-            Transform tmLeft = tempFill.Find("leftR");
-            Transform tmRight = tempFill.Find("rightR");
-            Transform tmBottom = tempFill.Find("bottomR");
-            tmLeft.GetComponent<SpriteRenderer>().color = useColor;
-            tmRight.GetComponent<SpriteRenderer>().color = useColor;
-            tmTop.GetComponent<SpriteRenderer>().color = useColor;
-            tmBottom.GetComponent<SpriteRenderer>().color = useColor;
+            Transform rainbowTop = tempFill.Find("topR");
+            Transform rainbowLeft = tempFill.Find("leftR");
+            Transform rainbowRight = tempFill.Find("rightR");
+            Transform rainbowBottom = tempFill.Find("bottomR");
+            rainbowLeft.GetComponent<SpriteRenderer>().color = useColor;
+            rainbowRight.GetComponent<SpriteRenderer>().color = useColor;
+            rainbowTop.GetComponent<SpriteRenderer>().color = useColor;
+            rainbowBottom.GetComponent<SpriteRenderer>().color = useColor;
         }
 
         protected override void OnRefresh(LevelInfo level)
