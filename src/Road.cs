@@ -230,7 +230,7 @@ namespace PriroMex
 
                 // Two or more wins in a row switches to the "R" (rainbow) variants. Exactly one of
                 // each pair is left active.
-                if (continueWinCount >= 2)
+                if (continueWinCount >= GameConfig.RAIN_BOW_COUNT)
                 {
                     rainbowRight.gameObject.SetActive(true);
                     rainbowLeft.gameObject.SetActive(true);
@@ -253,7 +253,7 @@ namespace PriroMex
                 fillLeft.gameObject.SetActive(false);
             }
 
-            if (continueWinCount >= 2)
+            if (continueWinCount >= GameConfig.RAIN_BOW_COUNT)
             {
                 fillTop.gameObject.SetActive(false);
                 fillBottom.gameObject.SetActive(false);
@@ -367,7 +367,7 @@ namespace PriroMex
             // The car colour is drawn at 70% opacity. In rainbow mode it is replaced with
             // translucent white, so the rainbow sprite's own colours show through.
             useColor.a = 0.7f;
-            if (continueWinCount >= 2)
+            if (continueWinCount >= GameConfig.RAIN_BOW_COUNT)
             {
                 useColor = new Color(1, 1, 1, 0.85f);
                 TL.Find("rainbow").gameObject.SetActive(true);
