@@ -122,7 +122,7 @@ namespace PriroMex
             carModel.transform.SetParent(carTransfrom);
             carModel.transform.localPosition = Vector3.zero;
             carModel.transform.localEulerAngles = Vector3.zero;
-            carModel.transform.localScale = new Vector3(GameConfig.BASE_CAR_SIZE, GameConfig.BASE_CAR_SIZE, GameConfig.BASE_CAR_SIZE);
+            carModel.transform.localScale = Vector3.one * GameConfig.BASE_CAR_SIZE;
             carModel.name = "myCar";
             // The path depends on the instantiated model being renamed "myCar" just above, and on
             // its prefab having a "Smoke" child.
@@ -654,8 +654,8 @@ namespace PriroMex
             roadAreas.Clear();
             roadAreas.Add(RoadArea.TOP, new RoadPiece(RoadArea.TOP, 785.3982f, 0));
             roadAreas.Add(RoadArea.BOTTOM, new RoadPiece(RoadArea.BOTTOM, 785.3982f, 0));
-            // This is the base lap without straights, 2·arcLength. The straight sections add their length
-            // below.
+            // This is the base lap without straights, 2·arcLength. The straight sections add their
+            // length below.
             progressLength = 1570.7964f;
             if (Road.instance.centerNum > 0)
             {
